@@ -1,0 +1,11 @@
+namespace IcmpCore
+{
+    public class BeMonitoredItemPingInternal:BeMonitoredItemInternal
+    {
+        public BeMonitoredItemPingInternal(long id) : base(id)
+        {
+
+        }
+
+    }
+}

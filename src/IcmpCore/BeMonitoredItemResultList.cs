@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+
+namespace IcmpCore
+{
+    public class BeMonitoredItemResultList
+    {
+        private static readonly int MIN_TIME_SPACE = 1000;
+
+        private List<BeMonitoredItemPingResult> pingList = new List<BeMonitoredItemPingResult>();
+        private List<BeMonitoredItemTraceRouteResult> traceRouteList = new List<BeMonitoredItemTraceRouteResult>();
+
+        public void PutResult(IcmpPacketResult r)
+        {
+            Console.WriteLine("get a result");
+            lock (this)
+            {
+                if (r.RequestType == IcmpPacketReqeustType.Ping)
+                {
+                    foreach (BeMonitoredItemPingResult itemResult in pingList)
+                    {
+                        if (itemResult.Dest.requestId == r.RequestId)
+                        {
+                            itemResult.Update(r);
+                            break;
+                        }
+                    }
+                }
+                else if (r.RequestType == IcmpPacketReqeustType.TraceRoute)
+                {
+                    foreach (BeMonitoredItemTraceRouteResult itemResult in traceRouteList)
+                    {
+                        if (itemResult.Dest.requestId == r.RequestId)
+                        {
+                            itemResult.Update(r);
+                            break;
+                        }
+                    }
+                }
+            }
+        }
+
+        public ICollection<BeMonitoredItemPingInternal> GetNowNeedPingItems()
+        {
+            List<BeMonitoredItemPingInternal> result = new List<BeMonitoredItemPingInternal>();
+            lock (this)
+            {
+                DateTime now = DateTime.Now;
+                foreach (BeMonitoredItemPingResult itemResult in pingList)
+                {
+                    long mSecs = now.Ticks - itemResult.Dest.StartTime * (itemResult.BeMonitoredCount + 1);
+
+                    if (mSecs >= 0 && mSecs < MIN_TIME_SPACE)
+                    {
+                        itemResult.BeMonitoredCount += 1;
+                        System.Net.IPAddress ip = System.Net.IPAddress.Parse(itemResult.Dest.Address.ToString());
+                        BeMonitoredItemPingInternal itemIP = new BeMonitoredItemPingInternal(itemResult.Dest.RequestId);
+                        itemIP.Address = ip;
+                        itemIP.DontFragment = itemResult.Dest.DontFragment;
+                        itemIP.PacketSize = itemResult.Dest.PacketSize;
+                        itemIP.TimeOut = itemResult.Dest.TimeOut;
+
+                        result.Add(itemIP);
+                    }
+                }
+            }
+            return result;
+        }
+
+
+        public ICollection<BeMonitoredItemTraceRouteInternal> GetNowNeedTraceRouteItems()
+        {
+            List<BeMonitoredItemTraceRouteInternal> result = new List<BeMonitoredItemTraceRouteInternal>();
+
+            lock (this)
+            {
+                DateTime now = DateTime.Now;
+                foreach (BeMonitoredItemTraceRouteResult itemResult in traceRouteList)
+                {
+                    long mSecs = now.Ticks - itemResult.Dest.StartTime * (itemResult.BeMonitoredCount + 1);
+
+                    if (mSecs >= 0 && mSecs < MIN_TIME_SPACE)
+                    {
+                        itemResult.BeMonitoredCount += 1;
+                        System.Net.IPAddress ip = System.Net.IPAddress.Parse(itemResult.Dest.Address.ToString());
+                        BeMonitoredItemTraceRouteInternal itemIP = new BeMonitoredItemTraceRouteInternal(itemResult.Dest.RequestId);
+                        itemIP.Address = ip;
+                        itemIP.DontFragment = itemResult.Dest.DontFragment;
+                        itemIP.PacketSize = itemResult.Dest.PacketSize;
+                        itemIP.TimeOut = itemResult.Dest.TimeOut;
+                        itemIP.StartHop = itemResult.Dest.StartHop;
+                        itemIP.EndHop = itemResult.Dest.EndHop;
+
+                        result.Add(itemIP);
+                    }
+                }
+            }
+            return result;
+        }
+
+        public bool AddBeMonitoredItem(BeMonitoredItem Item)
+        {
+            bool result = true;
+            lock (this)
+            {
+                try
+                {
+                    if (Item is BeMonitoredItemPing)
+                    {
+                        foreach (BeMonitoredItemPingResult itemResult in pingList)
+                        {
+                            if (itemResult.Dest.Equals(Item))
+                            {
+                                result = false;
+                                break;
+                            }
+                        }
+                        if (result)
+                        {
+                            pingList.Add(new BeMonitoredItemPingResult((BeMonitoredItemPing)Item));
+                        }
+                    }
+                    else if (Item is BeMonitoredItemTraceRoute)
+                    {
+                        foreach (BeMonitoredItemTraceRouteResult itemResult in traceRouteList)
+                        {
+                            if (itemResult.Dest.Equals(Item))
+                            {
+                                result = false;
+                                break;
+                            }
+                        }
+                        if (result)
+                        {
+                            traceRouteList.Add(new BeMonitoredItemTraceRouteResult((BeMonitoredItemTraceRoute)Item));
+                        }
+                    }
+                    else
+                    {
+                        result = false;
+                    }
+                }
+                catch (Exception ee)
+                {
+                    Console.WriteLine(ee.ToString());
+                }
+            }
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Net.NetworkInformation;
+
+namespace IcmpCore
+{
+    class IcmpWorker
+    {
+        private Ping icmpSender;
+
+        private ThreadSafedBlockQueue<IcmpPacketResult> resultQueue;
+
+        private IcmpPacketResult result;
+
+        private bool isDone = true;
+
+        private Object isDoneLock = new Object();
+
+        private bool isNeedDns = true;
+
+        public IcmpWorker(ThreadSafedBlockQueue<IcmpPacketResult> iprq)
+        {
+            this.IsDone = true;
+            this.resultQueue = iprq;
+            icmpSender = new Ping();
+            icmpSender.PingCompleted += new PingCompletedEventHandler(PingCompletedEventHandler);
+        }
+
+        public bool IsDone
+        {
+            get
+            {
+                lock (this.isDoneLock)
+                {
+                    return this.isDone;
+                }
+            }
+            private set
+            {
+                lock (this.isDoneLock)
+                {
+                    this.isDone = value;
+                }
+            }
+        }
+
+        public void SendSync(System.Net.IPAddress address, int timeout, byte[] buffer, PingOptions options, IcmpPacketReqeustType type,long requestId,long packetId,bool isNeedDns)
+        {
+            this.IsDone = false;
+            result = new IcmpPacketResult();
+            result.SendTime = DateTime.Now.Ticks;
+            result.RequestId = requestId;
+            result.PacketId = packetId;
+            result.RequestType = type;
+            this.isNeedDns = isNeedDns;
+            icmpSender.SendAsync(address, timeout, buffer, options, this);
+        }
+
+
+        public void PingCompletedEventHandler(object sender, PingCompletedEventArgs e)
+        {
+            if (!e.Cancelled)
+            {
+                if (e.Error == null)
+                {
+                    result.ReplyTime =DateTime.Now.Ticks;
+                    result.Reply = e.Reply;
+                    if(isNeedDns)
+                           result.GetIPHostEntry();
+                    resultQueue.EnQueue(result);
+                }
+            }
+            IsDone = true;
+        }
+
+    }
+}

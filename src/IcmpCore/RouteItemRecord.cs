@@ -1,0 +1,12 @@
+namespace IcmpCore
+{
+    public class RouteItemRecord : BeMonitoredItemRecord
+    {
+        public readonly RouteItem Item;
+
+        public RouteItemRecord(RouteItem Item)
+        {
+            this.Item = Item;
+        }
+    }
+}
