@@ -1,5 +1,4 @@
 using System;
-using CoreTool;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Windows.Input;

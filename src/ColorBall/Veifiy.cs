@@ -4,7 +4,6 @@ using System.Windows;
 using System.IO;
 using System.Windows.Controls;
 using Weiqi;
-using ColorBallCore;
 using Cryptography;
 
 namespace ColorBall
