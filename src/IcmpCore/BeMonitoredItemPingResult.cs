@@ -5,7 +5,7 @@ namespace IcmpCore
     public class BeMonitoredItemPingResult : BeMonitoredItemResult
     {
         private BeMonitoredItemPing dest;
-        private PingItemRecord record = new PingItemRecord();
+        internal PingItemRecord record = new PingItemRecord();
 
         public BeMonitoredItemPingResult(BeMonitoredItemPing item)
         {
@@ -23,11 +23,11 @@ namespace IcmpCore
         {
             if(r.Reply.Status == System.Net.NetworkInformation.IPStatus.Success )
             {
-                record.Update(r.Reply.Buffer.Length, r.ReplyTime, true);
+                record.Update(r.Reply.Buffer.Length, r.ReplyTime - r.SendTime, true);
             }
             else
             {
-                record.Update(r.Reply.Buffer.Length, r.ReplyTime, false);
+                record.Update(r.Reply.Buffer.Length, r.ReplyTime - r.SendTime, false);
             }
         }
     }

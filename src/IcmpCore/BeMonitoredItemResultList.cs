@@ -5,10 +5,8 @@ namespace IcmpCore
 {
     public class BeMonitoredItemResultList
     {
-        private static readonly int MIN_TIME_SPACE = 1000;
-
-        private List<BeMonitoredItemPingResult> pingList = new List<BeMonitoredItemPingResult>();
-        private List<BeMonitoredItemTraceRouteResult> traceRouteList = new List<BeMonitoredItemTraceRouteResult>();
+        internal List<BeMonitoredItemPingResult> pingList = new List<BeMonitoredItemPingResult>();
+        internal List<BeMonitoredItemTraceRouteResult> traceRouteList = new List<BeMonitoredItemTraceRouteResult>();
 
         public void PutResult(IcmpPacketResult r)
         {
@@ -48,11 +46,13 @@ namespace IcmpCore
                 DateTime now = DateTime.Now;
                 foreach (BeMonitoredItemPingResult itemResult in pingList)
                 {
-                    long mSecs = now.Ticks - itemResult.Dest.StartTime * (itemResult.BeMonitoredCount + 1);
+                    long mSecs = (now.Ticks - itemResult.Dest.StartTime) / TimeSpan.TicksPerMillisecond
+                        - itemResult.Dest.TimeSpace * itemResult.BeMonitoredCount;
 
-                    if (mSecs >= 0 && mSecs < MIN_TIME_SPACE)
+                    if (mSecs >= 0)
                     {
-                        itemResult.BeMonitoredCount += 1;
+                        // BeMonitoredCount is the next slot; the slots missed are skipped.
+                        itemResult.BeMonitoredCount += 1 + mSecs / itemResult.Dest.TimeSpace;
                         System.Net.IPAddress ip = System.Net.IPAddress.Parse(itemResult.Dest.Address.ToString());
                         BeMonitoredItemPingInternal itemIP = new BeMonitoredItemPingInternal(itemResult.Dest.RequestId);
                         itemIP.Address = ip;
@@ -77,11 +77,13 @@ namespace IcmpCore
                 DateTime now = DateTime.Now;
                 foreach (BeMonitoredItemTraceRouteResult itemResult in traceRouteList)
                 {
-                    long mSecs = now.Ticks - itemResult.Dest.StartTime * (itemResult.BeMonitoredCount + 1);
+                    long mSecs = (now.Ticks - itemResult.Dest.StartTime) / TimeSpan.TicksPerMillisecond
+                        - itemResult.Dest.TimeSpace * itemResult.BeMonitoredCount;
 
-                    if (mSecs >= 0 && mSecs < MIN_TIME_SPACE)
+                    if (mSecs >= 0)
                     {
-                        itemResult.BeMonitoredCount += 1;
+                        // BeMonitoredCount is the next slot; the slots missed are skipped.
+                        itemResult.BeMonitoredCount += 1 + mSecs / itemResult.Dest.TimeSpace;
                         System.Net.IPAddress ip = System.Net.IPAddress.Parse(itemResult.Dest.Address.ToString());
                         BeMonitoredItemTraceRouteInternal itemIP = new BeMonitoredItemTraceRouteInternal(itemResult.Dest.RequestId);
                         itemIP.Address = ip;

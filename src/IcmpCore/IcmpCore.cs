@@ -34,6 +34,8 @@ namespace IcmpCore
             // Every constructor takes the next ID, so IDs follow creation order starting at 0.
             requestId = requestCounter++;
             this.address = address;
+            // Times are DateTime ticks; an item is due as soon as it is added.
+            this.startTime = DateTime.Now.Ticks;
         }
         public BeMonitoredItem(IPAddress address, long startTime, long timeSpace, long endTime, short packetSize, bool dontFragment, int timeOut)
         {
@@ -143,7 +145,7 @@ namespace IcmpCore
             : base(address)
         {        }
         #region startHop
-        int startHop;
+        int startHop = 1;
         public int StartHop
         {
             get { return startHop; }
@@ -152,7 +154,7 @@ namespace IcmpCore
         #endregion
         #region endHop
         /// <summary>
-        /// By default a trace covers hops 0 to 100.
+        /// By default a trace covers hops 1 to 100.
         /// </summary>
         int endHop = 100;
         public int EndHop

@@ -43,7 +43,7 @@ namespace IcmpCore
         System.Threading.Thread packetReplyRegister;
         ThreadStartPacketReplyRegister packetReplyRegisterStart;
 
-        BeMonitoredItemResultList itemList=new BeMonitoredItemResultList();
+        internal BeMonitoredItemResultList itemList=new BeMonitoredItemResultList();
         IcmpWorkerGroup workers = new IcmpWorkerGroup();
 
 

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Threading;
+using IcmpCore;
+using Xunit;
+
+namespace Kaleiball.Tests
+{
+    public class IcmpCoreTests
+    {
+        static bool WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+            {
+                Thread.Sleep(50);
+            }
+            return done();
+        }
+
+        static BeMonitoredItemPingResult PingResult(IcmpMachine machine, string ip)
+        {
+            return machine.itemList.pingList.Find(r => r.Dest.Address.Equals(IPAddress.Parse(ip)));
+        }
+
+        [Fact]
+        public void PingRecordsRoundTripsOfEachHost()
+        {
+            IcmpMachine machine = new IcmpMachine();
+            Assert.True(machine.AddPing("127.0.0.1"));
+            Assert.True(machine.AddPing("127.0.0.2"));
+
+            foreach (string ip in new[] { "127.0.0.1", "127.0.0.2" })
+            {
+                PingItemRecord record = PingResult(machine, ip).record;
+                Assert.True(WaitFor(() => record.UpdateCount >= 2));
+                Assert.InRange(record.LastDelay, 0, TimeSpan.TicksPerSecond);
+                Assert.InRange(record.AverageDelay, 0, TimeSpan.TicksPerSecond);
+                machine.DelPing(ip);
+            }
+        }
+
+        [Fact]
+        public void ItemIsDueAtOnceThenNotBeforeItsTimeSpace()
+        {
+            BeMonitoredItemResultList list = new BeMonitoredItemResultList();
+            list.AddBeMonitoredItem(new BeMonitoredItemPing(IPAddress.Loopback));
+
+            Assert.Single(list.GetNowNeedPingItems());
+            Assert.Empty(list.GetNowNeedPingItems());
+        }
+
+        [Fact]
+        public void AddRefusesAHostItAlreadyMonitors()
+        {
+            BeMonitoredItemResultList list = new BeMonitoredItemResultList();
+
+            Assert.True(list.AddBeMonitoredItem(new BeMonitoredItemPing(IPAddress.Loopback)));
+            Assert.False(list.AddBeMonitoredItem(new BeMonitoredItemPing(IPAddress.Loopback)));
+            Assert.True(list.AddBeMonitoredItem(new BeMonitoredItemTraceRoute(IPAddress.Loopback)));
+            Assert.False(list.AddBeMonitoredItem(new BeMonitoredItemTraceRoute(IPAddress.Loopback)));
+        }
+    }
+}
