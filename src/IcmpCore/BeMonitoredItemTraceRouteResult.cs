@@ -5,11 +5,13 @@ namespace IcmpCore
     public class BeMonitoredItemTraceRouteResult : BeMonitoredItemResult
     {
         private BeMonitoredItemTraceRoute dest;
-        private RoutePathRecordSet record = new RoutePathRecordSet();
+        internal RoutePathRecordSet record = new RoutePathRecordSet();
+        private RouteAssembleCache cache;
 
         public BeMonitoredItemTraceRouteResult(BeMonitoredItemTraceRoute item)
         {
             this.dest = item;
+            this.cache = new RouteAssembleCache(item);
         }
 
         public BeMonitoredItemTraceRoute Dest
@@ -20,15 +22,10 @@ namespace IcmpCore
 
         public void Update(IcmpPacketResult r)
         {
-            if (r.Reply.Status == IPStatus.Success)
+            RoutePathRecord path = cache.Put(r);
+            if (path != null)
             {
-                
-            }
-            else
-            {
-                if (r.Reply.Status == IPStatus.TtlExpired)
-                {
-                }
+                record.Add(path);
             }
         }
 

@@ -202,17 +202,79 @@ namespace IcmpCore
     //汇出路径
     class BeAssembledRoute
     {
-        private BeAssembledRoute() { }
-        private void Append(RouteItemRecord Item) { }
+        private readonly int startHop;
+        private readonly int endHop;
+        private Dictionary<int, RouteItemRecord> hops = new Dictionary<int, RouteItemRecord>();
+        private bool isDone;
+        /// <summary>
+        /// The first hop where the destination itself answered; endHop while none has.
+        /// </summary>
+        internal int DestHop;
+
+        internal BeAssembledRoute(int startHop, int endHop)
+        {
+            this.startHop = startHop;
+            this.endHop = endHop;
+            this.DestHop = endHop;
+        }
+        internal void Append(RouteItemRecord Item)
+        {
+            hops[Item.Item.Hop] = Item;
+        }
+        internal bool IsAllIn
+        {
+            get { return hops.Count > endHop - startHop; }
+        }
+        /// <summary>
+        /// The path in hop order, once every hop up to DestHop is in; it is given only once,
+        /// else null.
+        /// </summary>
+        internal RoutePathRecord GetPath()
+        {
+            if (isDone) { return null; }
+            RoutePathRecord path = new RoutePathRecord();
+            for (int hop = startHop; hop <= DestHop; hop++)
+            {
+                if (!hops.ContainsKey(hop)) { return null; }
+                path.Add(hops[hop]);
+            }
+            isDone = true;
+            return path;
+        }
     }
     //路径缓存段
     class RouteAssembleCache
     {
-        private RouteAssembleCache() { }
+        private readonly BeMonitoredItemTraceRoute dest;
+        private Dictionary<long, BeAssembledRoute> rounds = new Dictionary<long, BeAssembledRoute>();
+
+        internal RouteAssembleCache(BeMonitoredItemTraceRoute dest)
+        {
+            this.dest = dest;
+        }
+        /// <summary>
+        /// Gathers each probe's reply as a hop of its round and returns the round's path when it
+        /// is finished, else null.
+        /// </summary>
         public RoutePathRecord Put(IcmpPacketResult r)
         {
-
-            return null;
+            // A round's probes are made one after another, the TTL rising with the packet ID, so
+            // PacketId less Ttl names the round.
+            long round = r.PacketId - r.Ttl;
+            BeAssembledRoute route;
+            if (!rounds.TryGetValue(round, out route))
+            {
+                route = new BeAssembledRoute(dest.StartHop, dest.EndHop);
+                rounds.Add(round, route);
+            }
+            IPStatus status = r.Reply.Status;
+            RouteItemRecord item = new RouteItemRecord(new RouteItem(r.Ttl, r.Reply.Address, r.Dns));
+            item.Update(r.Reply.Buffer.Length, r.ReplyTime - r.SendTime,
+                status == IPStatus.Success || status == IPStatus.TtlExpired);
+            route.Append(item);
+            if (status == IPStatus.Success && r.Ttl < route.DestHop) { route.DestHop = r.Ttl; }
+            if (route.IsAllIn) { rounds.Remove(round); }
+            return route.GetPath();
         }
     }
 

@@ -9,6 +9,7 @@ namespace IcmpCore
         private PingReply reply;
         private long sendTime;
         private long replyTime;
+        private int ttl;
 
         private IcmpPacketReqeustType requestType;
 
@@ -58,6 +59,12 @@ namespace IcmpCore
         {
             get { return replyTime; }
             set { replyTime = value; }
+        }
+
+        internal int Ttl
+        {
+            get { return ttl; }
+            set { ttl = value; }
         }
     }
 }

@@ -51,6 +51,7 @@ namespace IcmpCore
             result.RequestId = requestId;
             result.PacketId = packetId;
             result.RequestType = type;
+            result.Ttl = options.Ttl;
             this.isNeedDns = isNeedDns;
             icmpSender.SendAsync(address, timeout, buffer, options, this);
         }

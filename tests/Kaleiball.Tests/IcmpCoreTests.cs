@@ -23,6 +23,14 @@ namespace Kaleiball.Tests
             return machine.itemList.pingList.Find(r => r.Dest.Address.Equals(IPAddress.Parse(ip)));
         }
 
+        static List<RoutePathRecord> Paths(IcmpMachine machine, BeMonitoredItemTraceRouteResult trace)
+        {
+            lock (machine.itemList)
+            {
+                return new List<RoutePathRecord>(trace.record.GetAllPath());
+            }
+        }
+
         [Fact]
         public void PingRecordsRoundTripsOfEachHost()
         {
@@ -37,6 +45,27 @@ namespace Kaleiball.Tests
                 Assert.InRange(record.LastDelay, 0, TimeSpan.TicksPerSecond);
                 Assert.InRange(record.AverageDelay, 0, TimeSpan.TicksPerSecond);
                 machine.DelPing(ip);
+            }
+        }
+
+        [Fact]
+        public void TraceGivesTheOneHopPathToLoopbackOnceARound()
+        {
+            IcmpMachine machine = new IcmpMachine();
+            Assert.True(machine.AddTraceRoute("127.0.0.1"));
+            BeMonitoredItemTraceRouteResult trace = machine.itemList.traceRouteList[0];
+
+            Assert.True(WaitFor(() => Paths(machine, trace).Count >= 2));
+            machine.DelTraceRoute("127.0.0.1");
+
+            List<RoutePathRecord> paths = Paths(machine, trace);
+            Assert.InRange(paths.Count, 2, trace.BeMonitoredCount);
+            foreach (RoutePathRecord path in paths)
+            {
+                RouteItemRecord hop = Assert.Single(path.getPath());
+                Assert.Equal(1, hop.Item.Hop);
+                Assert.Equal(IPAddress.Loopback, hop.Item.Address);
+                Assert.InRange(hop.LastDelay, 0, TimeSpan.TicksPerSecond);
             }
         }
 
