@@ -53,6 +53,7 @@ namespace IcmpCore
                     {
                         // BeMonitoredCount is the next slot; the slots missed are skipped.
                         itemResult.BeMonitoredCount += 1 + mSecs / itemResult.Dest.TimeSpace;
+                        if (itemResult.IsPaused) continue;
                         System.Net.IPAddress ip = System.Net.IPAddress.Parse(itemResult.Dest.Address.ToString());
                         BeMonitoredItemPingInternal itemIP = new BeMonitoredItemPingInternal(itemResult.Dest.RequestId);
                         itemIP.Address = ip;
@@ -84,6 +85,7 @@ namespace IcmpCore
                     {
                         // BeMonitoredCount is the next slot; the slots missed are skipped.
                         itemResult.BeMonitoredCount += 1 + mSecs / itemResult.Dest.TimeSpace;
+                        if (itemResult.IsPaused) continue;
                         System.Net.IPAddress ip = System.Net.IPAddress.Parse(itemResult.Dest.Address.ToString());
                         BeMonitoredItemTraceRouteInternal itemIP = new BeMonitoredItemTraceRouteInternal(itemResult.Dest.RequestId);
                         itemIP.Address = ip;
@@ -149,6 +151,40 @@ namespace IcmpCore
             }
 
             return result;
+        }
+
+        public void DelBeMonitoredItem(BeMonitoredItem Item)
+        {
+            lock (this)
+            {
+                BeMonitoredItemResult itemResult = Find(Item);
+                pingList.Remove(itemResult as BeMonitoredItemPingResult);
+                traceRouteList.Remove(itemResult as BeMonitoredItemTraceRouteResult);
+            }
+        }
+
+        public void PauseBeMonitoredItem(BeMonitoredItem Item, bool isPaused)
+        {
+            lock (this)
+            {
+                BeMonitoredItemResult itemResult = Find(Item);
+                if (itemResult != null)
+                {
+                    itemResult.IsPaused = isPaused;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The result of the item of the same kind that monitors the same host, else null.
+        /// </summary>
+        private BeMonitoredItemResult Find(BeMonitoredItem Item)
+        {
+            if (Item is BeMonitoredItemPing)
+            {
+                return pingList.Find(itemResult => itemResult.Dest.Equals(Item));
+            }
+            return traceRouteList.Find(itemResult => itemResult.Dest.Equals(Item));
         }
     }
 }

@@ -182,6 +182,14 @@ namespace IcmpCore
             }
         }
         #endregion
+        #region isPaused
+        bool isPaused;
+        internal bool IsPaused
+        {
+            get { return isPaused; }
+            set { isPaused = value; }
+        }
+        #endregion
     }
     /*路径信息集合
      * 每次追踪后结果存储在路径链表中

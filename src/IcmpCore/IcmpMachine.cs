@@ -140,26 +140,32 @@ namespace IcmpCore
 
         public void DelPing(string Ip)
         {
+            itemList.DelBeMonitoredItem(new BeMonitoredItemPing(System.Net.IPAddress.Parse(Ip)));
         }
 
         public void DelTraceRoute(string Ip)
         {
+            itemList.DelBeMonitoredItem(new BeMonitoredItemTraceRoute(System.Net.IPAddress.Parse(Ip)));
         }
 
         public void PausePing(string Ip)
         {
+            itemList.PauseBeMonitoredItem(new BeMonitoredItemPing(System.Net.IPAddress.Parse(Ip)), true);
         }
 
         public void PauseRoute(string Ip)
         {
+            itemList.PauseBeMonitoredItem(new BeMonitoredItemTraceRoute(System.Net.IPAddress.Parse(Ip)), true);
         }
 
         public void ResumePing(string Ip)
         {
+            itemList.PauseBeMonitoredItem(new BeMonitoredItemPing(System.Net.IPAddress.Parse(Ip)), false);
         }
 
         public void ResumeRoute(string Ip)
         {
+            itemList.PauseBeMonitoredItem(new BeMonitoredItemTraceRoute(System.Net.IPAddress.Parse(Ip)), false);
         }
     }
 }

@@ -31,6 +31,14 @@ namespace Kaleiball.Tests
             }
         }
 
+        class LatePing : BeMonitoredItemPing
+        {
+            public LatePing(string ip, long lateMs) : base(IPAddress.Parse(ip))
+            {
+                StartTime -= lateMs * TimeSpan.TicksPerMillisecond;
+            }
+        }
+
         [Fact]
         public void PingRecordsRoundTripsOfEachHost()
         {
@@ -70,12 +78,59 @@ namespace Kaleiball.Tests
         }
 
         [Fact]
+        public void DelPauseAndResumeStopAndRestartProbes()
+        {
+            IcmpMachine machine = new IcmpMachine();
+            machine.AddPing("127.0.0.1");
+            machine.AddTraceRoute("127.0.0.1");
+            PingItemRecord record = PingResult(machine, "127.0.0.1").record;
+            BeMonitoredItemTraceRouteResult trace = machine.itemList.traceRouteList[0];
+            Assert.True(WaitFor(() => record.UpdateCount >= 1 && Paths(machine, trace).Count >= 1));
+
+            machine.PausePing("127.0.0.1");
+            machine.PauseRoute("127.0.0.1");
+            Thread.Sleep(300);
+            long pings = record.UpdateCount;
+            int paths = Paths(machine, trace).Count;
+            Thread.Sleep(1500);
+            Assert.Equal(pings, record.UpdateCount);
+            Assert.Equal(paths, Paths(machine, trace).Count);
+
+            machine.ResumePing("127.0.0.1");
+            machine.ResumeRoute("127.0.0.1");
+            Assert.True(WaitFor(() => record.UpdateCount > pings && Paths(machine, trace).Count > paths));
+
+            machine.DelPing("127.0.0.1");
+            machine.DelTraceRoute("127.0.0.1");
+            machine.PausePing("127.0.0.9");
+            Assert.Empty(machine.itemList.pingList);
+            Assert.Empty(machine.itemList.traceRouteList);
+            Assert.True(machine.AddPing("127.0.0.1"));
+            machine.DelPing("127.0.0.1");
+        }
+
+        [Fact]
         public void ItemIsDueAtOnceThenNotBeforeItsTimeSpace()
         {
             BeMonitoredItemResultList list = new BeMonitoredItemResultList();
             list.AddBeMonitoredItem(new BeMonitoredItemPing(IPAddress.Loopback));
 
             Assert.Single(list.GetNowNeedPingItems());
+            Assert.Empty(list.GetNowNeedPingItems());
+        }
+
+        [Fact]
+        public void MissedSlotsAreSkippedNotSentInABurst()
+        {
+            BeMonitoredItemResultList list = new BeMonitoredItemResultList();
+            list.AddBeMonitoredItem(new LatePing("127.0.0.1", 3500));
+            list.AddBeMonitoredItem(new BeMonitoredItemPing(IPAddress.Parse("127.0.0.2")));
+            list.PauseBeMonitoredItem(new BeMonitoredItemPing(IPAddress.Parse("127.0.0.2")), true);
+
+            ICollection<BeMonitoredItemPingInternal> due = list.GetNowNeedPingItems();
+            list.PauseBeMonitoredItem(new BeMonitoredItemPing(IPAddress.Parse("127.0.0.2")), false);
+
+            Assert.Equal(IPAddress.Parse("127.0.0.1"), Assert.Single(due).Address);
             Assert.Empty(list.GetNowNeedPingItems());
         }
 
