@@ -76,7 +76,10 @@ namespace Kaleiball.Tests
         [Fact]
         public void RegisterRefusesACodeMadeWithAnotherKey()
         {
-            Veifiy.writeRegisterInfo2("player", Md5.MD5Encrypt("player", "abcdefgh"));
+            string code = Md5.MD5Encrypt("player", "abcdefgh");
+            Assert.False(Veifiy.verify("player", code, "<REGISTRATION_KEY>"));
+
+            Veifiy.writeRegisterInfo2("player", code);
             SetInstallTime(TimeSpan.FromDays(-16));
 
             Assert.False(Veifiy.isRegister());
