@@ -46,14 +46,8 @@ namespace IcmpCore
                 DateTime now = DateTime.Now;
                 foreach (BeMonitoredItemPingResult itemResult in pingList)
                 {
-                    long mSecs = (now.Ticks - itemResult.Dest.StartTime) / TimeSpan.TicksPerMillisecond
-                        - itemResult.Dest.TimeSpace * itemResult.BeMonitoredCount;
-
-                    if (mSecs >= 0)
+                    if (IsDue(itemResult, itemResult.Dest, now))
                     {
-                        // BeMonitoredCount is the next slot; the slots missed are skipped.
-                        itemResult.BeMonitoredCount += 1 + mSecs / itemResult.Dest.TimeSpace;
-                        if (itemResult.IsPaused) continue;
                         System.Net.IPAddress ip = System.Net.IPAddress.Parse(itemResult.Dest.Address.ToString());
                         BeMonitoredItemPingInternal itemIP = new BeMonitoredItemPingInternal(itemResult.Dest.RequestId);
                         itemIP.Address = ip;
@@ -78,14 +72,8 @@ namespace IcmpCore
                 DateTime now = DateTime.Now;
                 foreach (BeMonitoredItemTraceRouteResult itemResult in traceRouteList)
                 {
-                    long mSecs = (now.Ticks - itemResult.Dest.StartTime) / TimeSpan.TicksPerMillisecond
-                        - itemResult.Dest.TimeSpace * itemResult.BeMonitoredCount;
-
-                    if (mSecs >= 0)
+                    if (IsDue(itemResult, itemResult.Dest, now))
                     {
-                        // BeMonitoredCount is the next slot; the slots missed are skipped.
-                        itemResult.BeMonitoredCount += 1 + mSecs / itemResult.Dest.TimeSpace;
-                        if (itemResult.IsPaused) continue;
                         System.Net.IPAddress ip = System.Net.IPAddress.Parse(itemResult.Dest.Address.ToString());
                         BeMonitoredItemTraceRouteInternal itemIP = new BeMonitoredItemTraceRouteInternal(itemResult.Dest.RequestId);
                         itemIP.Address = ip;
@@ -100,6 +88,19 @@ namespace IcmpCore
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// Whether the item's slot has come and it is not paused. BeMonitoredCount is the next
+        /// slot; the slots missed, or passed while paused, are skipped.
+        /// </summary>
+        private static bool IsDue(BeMonitoredItemResult itemResult, BeMonitoredItem dest, DateTime now)
+        {
+            long mSecs = (now.Ticks - dest.StartTime) / TimeSpan.TicksPerMillisecond
+                - dest.TimeSpace * itemResult.BeMonitoredCount;
+            if (mSecs < 0) { return false; }
+            itemResult.BeMonitoredCount += 1 + mSecs / dest.TimeSpace;
+            return !itemResult.IsPaused;
         }
 
         public bool AddBeMonitoredItem(BeMonitoredItem Item)
