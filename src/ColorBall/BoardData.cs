@@ -77,10 +77,14 @@ namespace ColorBall
             delFlag = data.delFlag;
             createFlag = data.createFlag;
 
-            data.selected = new BoardPosition(transformX(selected.x, transx), transformY(selected.y, transy));
-            // dest is built from selected, not from dest, so after a transform dest always equals
-            // selected.
-            data.dest = new BoardPosition(transformX(selected.x, transx), transformY(selected.y, transy));
+            // "Nothing selected" is not a cell, so it stays (255,255) instead of being shifted.
+            if (isValid(selected.x, selected.y))
+            {
+                data.selected = new BoardPosition(transformX(selected.x, transx), transformY(selected.y, transy));
+                // dest is built from selected, not from dest, so after a transform dest always equals
+                // selected.
+                data.dest = new BoardPosition(transformX(selected.x, transx), transformY(selected.y, transy));
+            }
             selected = data.selected;
             dest = data.dest;
             if (path != null)

@@ -164,17 +164,28 @@ namespace Kaleiball.Tests
         [Fact]
         public void TransformShiftsBallsAndPreviewWithWraparound()
         {
-            BoardData b = Board(Rule(ColorBallType.Dao), 8, 8, 2, 1, 0, 3);
+            // The ball at (3,3) lands on (0,0), where a shifted "nothing selected" (255,255)
+            // would point.
+            BoardData b = Board(Rule(ColorBallType.Dao), 8, 8, 2, 1, 0, 3, 3, 3, 1);
             b.futureBalls.AddLast(new BallData(0, 1, 4));
 
             b.transform(new BoardPosition(7, 7), new BoardPosition(4, 4));
 
             Assert.Equal(2, b.ballColor[5, 5]);
             Assert.Equal(3, b.ballColor[7, 6]);
+            Assert.Equal(1, b.ballColor[0, 0]);
             Assert.Equal(0, b.ballColor[8, 8]);
             BallData preview = b.futureBalls.First.Value;
             Assert.Equal(6, preview.x);
             Assert.Equal(7, preview.y);
+            Assert.False(b.isSelectedBall());
+
+            b.selected = new BoardPosition(5, 5);
+            b.transform(new BoardPosition(1, 4), new BoardPosition(4, 4));
+
+            Assert.True(b.isSelectedBall());
+            Assert.Equal(8, b.selected.x);
+            Assert.Equal(2, b.ballColor[b.selected.x, b.selected.y]);
         }
 
         [Fact]
