@@ -150,6 +150,8 @@ namespace ColorBall
                 {
                     record.insertStep(step);
                     boardCore.transform(step.move.source, step.move.dest);
+                    // transform makes a new preview list, so the hint panel is given it.
+                    hint.setData(record.rule, boardCore.futureBalls);
 
 
                     // Render data is taken before del(), so the frame still shows the balls that
