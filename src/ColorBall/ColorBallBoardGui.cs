@@ -427,6 +427,8 @@ namespace ColorBall
             BoardPosition pos = this.getPos(e);
             if (pos == null) return;
 
+            // A shift moves the board, so the old hint markers are dropped.
+            hadHintBalls.Clear();
             tranformReport(pos);
             return;
         }
