@@ -62,6 +62,10 @@ namespace ColorBall
 
             this.LayoutUpdated += new EventHandler(myLayout);
 			
+            // A record with no content starts a fresh game at once, so the board is never left
+            // without balls.
+            if (record.isEmpty())
+                newGameProcess();
 		
         }
 
