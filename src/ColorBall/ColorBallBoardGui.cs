@@ -101,13 +101,15 @@ namespace ColorBall
         }
 
         /// <summary>
-        /// Hint markers belong to the old rule's board, so they are cleared.
+        /// Hint markers belong to the old rule's board, so they are cleared, and clicks that an
+        /// unfinished move blocked are let through again.
         /// </summary>
         public void setRule(ColorBallRule rule)
         {
             this.rule = rule;
             
             this.hadHintBalls.Clear();
+            mouseCanUsed = true;
         }
 
         /// <summary>
