@@ -236,15 +236,16 @@ namespace ColorBall
                         hintBall = null;
                     }
 
-                    // The selected ball is added to staticBalls so that isFull counts it and later
-                    // static renders still draw it.
+                    // A selected ball is added to staticBalls so that isFull counts it and later
+                    // static renders still draw it; with none selected nothing is added.
                     myRenderData.staticBalls = myRenderData.selectModeStaticBalls;
                     myRenderData.staticBalls = new Queue<BallData>();
                     foreach (BallData b in myRenderData.selectModeStaticBalls)
                     {
                         myRenderData.staticBalls.Enqueue(b);
                     }
-                    myRenderData.staticBalls.Enqueue(myRenderData.selectModeSelectBall);
+                    if (myRenderData.selectModeSelectBall.isValid(rule))
+                        myRenderData.staticBalls.Enqueue(myRenderData.selectModeSelectBall);
 
                     if (isFull())
                     {
