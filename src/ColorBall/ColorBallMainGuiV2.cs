@@ -296,12 +296,19 @@ namespace ColorBall
             if (isTestMode)
             {
                 // Test mode reads the rule from the text boxes. Text that does not parse as a byte
-                // or an enum name throws here, and this handler has no catch.
-                record = new ColorBallRecord();
-                record.rule = new ColorBallRule(byte.Parse(buttonPane.myTextBoxWidth.Text), byte.Parse(buttonPane.myTextBoxHeight.Text),
+                // or an enum name is reported, and the current game stays.
+                try
+                {
+                    record = new ColorBallRecord(new ColorBallRule(byte.Parse(buttonPane.myTextBoxWidth.Text), byte.Parse(buttonPane.myTextBoxHeight.Text),
                                byte.Parse(buttonPane.myTextBoxInitCreate.Text), byte.Parse(buttonPane.myTextBoxDel.Text), byte.Parse(buttonPane.myTextBoxEveryCreate.Text),
                                byte.Parse(buttonPane.myTextBoxColor.Text), (ColorBallType)Enum.Parse(typeof(ColorBallType), buttonPane.myTextBoxType1.Text),
-                               (ColorBallParamter)Enum.Parse(typeof(ColorBallParamter), buttonPane.myTextBoxType2.Text));
+                               (ColorBallParamter)Enum.Parse(typeof(ColorBallParamter), buttonPane.myTextBoxType2.Text)));
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                    return;
+                }
             }
             else
             {
