@@ -77,16 +77,18 @@ namespace ColorBall
             delFlag = data.delFlag;
             createFlag = data.createFlag;
 
-            // "Nothing selected" is not a cell, so it stays (255,255) instead of being shifted.
+            // "Nothing selected" is not a cell, so it stays (255,255) instead of being shifted; so
+            // does an unset destination. The parameter dest hides the field, hence this.dest.
             if (isValid(selected.x, selected.y))
             {
                 data.selected = new BoardPosition(transformX(selected.x, transx), transformY(selected.y, transy));
-                // dest is built from selected, not from dest, so after a transform dest always equals
-                // selected.
-                data.dest = new BoardPosition(transformX(selected.x, transx), transformY(selected.y, transy));
+            }
+            if (isValid(this.dest.x, this.dest.y))
+            {
+                data.dest = new BoardPosition(transformX(this.dest.x, transx), transformY(this.dest.y, transy));
             }
             selected = data.selected;
-            dest = data.dest;
+            this.dest = data.dest;
             if (path != null)
             {
                 data.path = new LinkedList<BoardPosition>();
