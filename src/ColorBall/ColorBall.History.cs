@@ -230,36 +230,41 @@ namespace ColorBall
 	{
 	    ColorBallRecord r = new ColorBallRecord();
 
-	    FileStream fs = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Read);
+	    FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
 	    BinaryReader br = new BinaryReader(fs);
-
-	    r.rule = ColorBallRule.read(br);
-
-	    int count = br.ReadInt32();
-	    for (int i = 0; i < count; i++)
+	    try
 	    {
-		BallData d = BallData.read(br);
-		r.initBalls.AddLast(d);
-	    }
+		r.rule = ColorBallRule.read(br);
 
-	    count = br.ReadInt32();
-	    for (int i = 0; i < count; i++)
+		int count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
+		{
+		    BallData d = BallData.read(br);
+		    r.initBalls.AddLast(d);
+		}
+
+		count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
+		{
+		    BallData d = BallData.read(br);
+		    r.initFutureBalls.AddLast(d);
+		}
+
+		count = br.ReadInt32();
+		for (int i = 0; i < count; i++)
+		{
+		    ColorBallStep step = ColorBallStep.read(br);
+		    r.steps.AddLast(step);
+		}
+
+		// The last step is the current one, as after insertStep or nextToEnd.
+		r.recordPoint = count - 1;
+	    }
+	    finally
 	    {
-		BallData d = BallData.read(br);
-		r.initFutureBalls.AddLast(d);
+		br.Close();
+		fs.Close();
 	    }
-
-	    count = br.ReadInt32();
-	    for (int i = 0; i < count; i++)
-	    {
-		ColorBallStep step = ColorBallStep.read(br);
-		r.steps.AddLast(step);
-	    }
-
-	    r.recordPoint = count;
-
-	    br.Close();
-	    fs.Close();
 
 	    return r;
 	}
