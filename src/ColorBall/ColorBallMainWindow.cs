@@ -190,7 +190,16 @@ namespace ColorBall
         {
             try
             {
-                save();
+                // A record or index file that can't be written is reported, and the program still
+                // shuts down.
+                try
+                {
+                    save();
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                }
 
                 System.Windows.Forms.Application.Exit(null);
                 System.Windows.Application.Current.Shutdown();
@@ -212,9 +221,10 @@ namespace ColorBall
             ColorBallRecord.saveToFile(this.yuan.getRecord(), "record3.cbd");
             ColorBallRecord.saveToFile(this.dao.getRecord(), "record4.cbd");
 
-            // This may be the index of the purchase, help or register tab, which is 6 or more. On
-            // the next start those tabs are not present yet.
+            // The purchase, help and register tabs (index 6 or more) are not present on the next
+            // start, so while one of them is selected the stored board index is kept.
             int index = this.tab.SelectedIndex;
+            if (index >= 6) return;
 
 
             // OpenOrCreate with Write does not truncate the file. It is only ever written as a
