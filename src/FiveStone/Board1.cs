@@ -750,8 +750,7 @@ namespace FiveStone
           generateStone(rule.Init);
 
           // Tries again until at least rule.Init cells have their create flag set, asking only for
-          // the shortfall each time. If the board has fewer empty cells than rule.Init, this loop
-          // never ends.
+          // the shortfall each time, or until the board is full.
           while (true)
           {
               int c = 0;
@@ -767,7 +766,9 @@ namespace FiveStone
               }
               if (c >= rule.Init)
                   break;
-              generateStone(rule.Init - c);
+              // A full board takes no more stones, so the loop ends there.
+              if (generateStone(rule.Init - c) == 0)
+                  break;
           }
           // Queues Future rounds of EveryCreate stones in advance. For example, 3 rounds of 3
           // stones gives 9 queued stones.
@@ -936,10 +937,12 @@ namespace FiveStone
                     }
                     
                 }
-                foreach (StoneData s in stones)
-                {
-                    myCoreData[s.x, s.y] = 0;
-                }
+            }
+            // The chosen cells stay marked until every stone is picked, so no cell is picked
+            // twice.
+            foreach (StoneData s in stones)
+            {
+                myCoreData[s.x, s.y] = 0;
             }
 
             return stones;
