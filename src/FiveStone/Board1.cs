@@ -246,10 +246,8 @@ namespace FiveStone
         {
             myRule = rule;
 
+            // BoardData places the rule.Init starting stones itself.
             myCoreData = new BoardData( rule );
-            // The board is given more stones right after BoardData has already placed its own
-            // initial set. The starting count is therefore more than rule.Init.
-            myCoreData.generateStone( myRule.Init );
 
             lastSize = this.RenderSize;
 
@@ -327,9 +325,8 @@ namespace FiveStone
                     }
                 }
             }
-            // The visible frame is redrawn through OnRender. The reDrawAllDo calls above draw into
-            // a DrawingVisual that is never shown, but those calls still consume the create,
-            // delete and path flags.
+            // The visible frame is redrawn through OnRender, which plays the create, delete and
+            // path animations.
             InvalidateVisual();
         }
 
@@ -343,9 +340,12 @@ namespace FiveStone
         /// </summary>
         void reDrawAllDo()
         {
-            DrawingVisual dv = new DrawingVisual();
-            DrawingContext dc = dv.RenderOpen();
-
+            // Drawing is left to OnRender: a frame drawn here would never be shown, yet it would
+            // use up the create, delete and path flags before the visible one.
+            InvalidateVisual();
+        }
+        void reDrawAllDo( DrawingContext dc )
+        {
             // Recomputed here as well because OnRender can run before LayoutUpdated after a
             // resize.
             computeParamter();
@@ -353,16 +353,9 @@ namespace FiveStone
             drawAllStaticStone( dc );
             drawSelectStone( dc );
             drawStoneMove( dc );
-
-            dc.Close();
-        }
-        void reDrawAllDo( DrawingContext dc )
-        {
-            computeParamter();
-            drawBoard( dc );
-            drawAllStaticStone( dc );
-            drawSelectStone( dc );
-            drawStoneMove( dc );
+            // The stones flagged for removal have had their delete animation; del clears them and
+            // adds them to the delete total and the grade.
+            myCoreData.del();
         }
 
         /// <summary>
@@ -497,12 +490,8 @@ namespace FiveStone
                             }
                             else if(myCoreData.delFlag[i,j])
                             {
+                                // The cell is emptied by del once the frame is drawn.
                                 drawStoneDelete(dc, new BoardPos(i, j), myCoreData.myCoreData[i, j]);
-                                // The cell is emptied while its shrink animation starts. This
-                                // means the cell is freed by drawing, not by the game logic, and
-                                // del is not used on this path.
-                                myCoreData.delFlag[i, j] = false;
-                                myCoreData.myCoreData[i, j] = 0;
                             }
                             else
                             {
@@ -593,7 +582,8 @@ namespace FiveStone
             pau.PathGeometry = pg;
             // 0.2 s per step. For example, a path of 4 cells moves over 3 steps in 0.6 s.
             pau.Duration = TimeSpan.FromSeconds( ( path.Count - 1 ) * 0.2 );
-            dc.DrawEllipse( stoneColors.myColors[myCoreData.myCoreData[ ln.Value.x , ln.Value.y ] ] ,
+            // The stone has already moved, so its colour is read at the path's end.
+            dc.DrawEllipse( stoneColors.myColors[myCoreData.myCoreData[ path.Last.Value.x , path.Last.Value.y ] ] ,
                                 null ,
                                 new Point( ssx + step / 2 - 4 , ssy - step / 2 + 4 ) ,
                                 pau.CreateClock() ,
