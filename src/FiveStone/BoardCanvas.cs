@@ -11,7 +11,7 @@ namespace FiveStone
 
     /// <summary>
     /// Canvas that draws the rule's grid and one ellipse per non-zero cell, and bobs the selected
-    /// stone up and down; it redraws only when its render size changes.
+    /// stone up and down; it redraws when its render size changes or a click changes the board.
     /// </summary>
     class BoardCanvas : Canvas
     {
@@ -74,11 +74,11 @@ namespace FiveStone
             {
                 step = (ex - bx) / countX;
             }
-            // A window smaller than the margins gives a negative cell; it is clamped to 1 so
-            // widths stay positive.
-            if (step < 0)
+            // A small window gives a cell below the 8 pixels that the stone inset takes; it is
+            // clamped to 8 so stone widths (step - 8) are never negative.
+            if (step < 8)
             {
-                step = 1;
+                step = 8;
             }
 
             Canvas.SetTop(aRectangle, bx);
@@ -145,8 +145,8 @@ namespace FiveStone
 
                             ellipse.Stroke = stoneColors.myColors2[data.myCoreData[i, j]];
                             ellipse.Fill   = stoneColors.myColors[data.myCoreData[i, j]];
-                            // The 4-pixel inset on each side leaves step - 8 for the diameter; a
-                            // step below 8 gives a negative size.
+                            // The 4-pixel inset on each side leaves step - 8 for the diameter;
+                            // drawBoard keeps step at 8 or more.
                             ellipse.Width  = ellipse.Height = step - 8;
                             Canvas.SetLeft(ellipse, bx + step * i + 4);
                             Canvas.SetTop( ellipse, by + step * (data.Height - 1 - j) + 4);
@@ -222,7 +222,9 @@ namespace FiveStone
             Storyboard sb = new Storyboard();
             sb.Children.Add(myMatrixAnimation);
 
-            sb.Begin(this);
+            // Begun controllable, so reDrawAllDo can stop it when the stone is drawn again.
+            sb.Begin(this, true);
+            beSelectedStoneStoryboard = sb;
         }
 
 
@@ -278,6 +280,7 @@ namespace FiveStone
             if (beSelectedStoneFigure != null)
             {
                 this.Children.Remove(beSelectedStoneFigure);
+                beSelectedStoneStoryboard.Stop(this);
             }
             drawBeSelectedStone(bx, by, step, myCoreData);
 
@@ -322,8 +325,9 @@ namespace FiveStone
                 {
                     myCoreData.selectX = pos.x;
                     myCoreData.selectY = pos.y;
-                    // Clicking a stone makes it the selection; the forced redraw is skipped when
-                    // the size has not changed since the last draw.
+                    // Clicking a stone makes it the selection. lastSize is cleared so that
+                    // reDrawAllDo draws it even though the size has not changed.
+                    lastSize = Size.Empty;
                     reDrawAllDo();
                 }
                 else
@@ -331,7 +335,9 @@ namespace FiveStone
                     bool changed = myCoreData.tryMove(pos.x, pos.y);
                     if (changed)
                     {
-                        drawAllStone(bx, by, step, myCoreData);
+                        // The moved stone is drawn the same way, with new ellipses on the canvas.
+                        lastSize = Size.Empty;
+                        reDrawAllDo();
                     }
                 }
             }
@@ -341,11 +347,14 @@ namespace FiveStone
 
         protected override void OnRender(DrawingContext dc)
         {
+            // The panel paints its gray background.
+            base.OnRender(dc);
             reDrawAllDo();
         }
 
 
         private Ellipse beSelectedStoneFigure = null;
+        private Storyboard beSelectedStoneStoryboard = null;
 
         private LinkedList<Ellipse> stoneFigure = new LinkedList<Ellipse>();
 
