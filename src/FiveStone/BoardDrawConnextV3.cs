@@ -198,14 +198,22 @@ namespace FiveStone
         }
 
         /// <summary>
-        /// Rebuilds the rule and the board from the six text boxes; int.Parse throws on text that
-        /// is not a number.
+        /// Rebuilds the rule and the board from the six text boxes; text that is not a number is
+        /// reported, and the current game stays.
         /// </summary>
         private void myNewOnClick(object sender, RoutedEventArgs e)
         {
-            myRule = new FiveStoneRule(int.Parse(myTextBoxWidth.Text), int.Parse(myTextBoxHeight.Text),
-                int.Parse(myTextBoxInitCreate.Text), int.Parse(myTextBoxDel.Text), int.Parse(myTextBoxEveryCreate.Text),
-                int.Parse(myTextBoxColor.Text));
+            try
+            {
+                myRule = new FiveStoneRule(int.Parse(myTextBoxWidth.Text), int.Parse(myTextBoxHeight.Text),
+                    int.Parse(myTextBoxInitCreate.Text), int.Parse(myTextBoxDel.Text), int.Parse(myTextBoxEveryCreate.Text),
+                    int.Parse(myTextBoxColor.Text));
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
             myCoreData = new BoardData(myRule);
             InvalidateVisual();
         }
