@@ -10,6 +10,8 @@ namespace FiveStone
         public PingNetWork()
         {
             pinger = new Thread(new ThreadStart(doPing));
+            // A background thread, so it doesn't keep the process alive once the app shuts down.
+            pinger.IsBackground = true;
             pinger.Start();
         }
         Thread pinger;
@@ -34,8 +36,7 @@ namespace FiveStone
             }
         }
         /// <summary>
-        /// Loops forever on a foreground thread, so this thread alone keeps the process running
-        /// after the window closes unless the app calls Environment.Exit.
+        /// Loops forever on a background thread, which ends with the process.
         /// </summary>
         private void doPing()
         {
@@ -62,6 +63,10 @@ namespace FiveStone
                     Thread.Sleep(5000);
                     IsNetWorkConnected = false;
                     continue;
+                }
+                finally
+                {
+                    ping.Dispose();
                 }
                 if (reply.Status == IPStatus.Success)
                 {
