@@ -102,17 +102,20 @@ namespace FiveStone
         /// <summary>
         /// Each call creates a new random key pair. The data is encrypted with its public part and
         /// decrypted with its private part, but the decrypted result is discarded. The returned
-        /// text is the ciphertext read back as UTF-16, so output differs on every call.
+        /// text is the ciphertext read back as UTF-16, so output differs on every call. Text too
+        /// long for one RSA block gives null.
         /// </summary>
         public static string HashAndSign(String str_DataToSign)
         {
             UnicodeEncoding ByteConverter = new UnicodeEncoding();
             byte[] DataToSign = ByteConverter.GetBytes(str_DataToSign);
             byte[] hashedData;
-            RSACryptoServiceProvider RSAalg = new RSACryptoServiceProvider();
-
-            hashedData = RSAEncrypt(DataToSign, RSAalg.ExportParameters(false), false);
-            RSADecrypt(hashedData, RSAalg.ExportParameters(true), false);
+            using (RSACryptoServiceProvider RSAalg = new RSACryptoServiceProvider())
+            {
+                hashedData = RSAEncrypt(DataToSign, RSAalg.ExportParameters(false), false);
+                if (hashedData == null) return null;
+                RSADecrypt(hashedData, RSAalg.ExportParameters(true), false);
+            }
 
             return ByteConverter.GetString(hashedData);
         }
@@ -126,16 +129,17 @@ namespace FiveStone
             try
             {
                 //Create a new instance of RSACryptoServiceProvider.
-                RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
+                using (RSACryptoServiceProvider RSA = new RSACryptoServiceProvider())
+                {
+                    //Import the RSA Key information. This only needs
+                    //to include the public key information.
+                    RSA.ImportParameters(RSAKeyInfo);
 
-                //Import the RSA Key information. This only needs
-                //to include the public key information.
-                RSA.ImportParameters(RSAKeyInfo);
-
-                //Encrypt the passed byte array and specify OAEP padding.  
-                //OAEP padding is only available on Microsoft Windows XP or
-                //later.  
-                return RSA.Encrypt(DataToEncrypt, DoOAEPPadding);
+                    //Encrypt the passed byte array and specify OAEP padding.  
+                    //OAEP padding is only available on Microsoft Windows XP or
+                    //later.  
+                    return RSA.Encrypt(DataToEncrypt, DoOAEPPadding);
+                }
             }
             //Catch and display a CryptographicException  
             //to the console.
@@ -155,16 +159,17 @@ namespace FiveStone
             try
             {
                 //Create a new instance of RSACryptoServiceProvider.
-                RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
+                using (RSACryptoServiceProvider RSA = new RSACryptoServiceProvider())
+                {
+                    //Import the RSA Key information. This needs
+                    //to include the private key information.
+                    RSA.ImportParameters(RSAKeyInfo);
 
-                //Import the RSA Key information. This needs
-                //to include the private key information.
-                RSA.ImportParameters(RSAKeyInfo);
-
-                //Decrypt the passed byte array and specify OAEP padding.  
-                //OAEP padding is only available on Microsoft Windows XP or
-                //later.  
-                return RSA.Decrypt(DataToDecrypt, DoOAEPPadding);
+                    //Decrypt the passed byte array and specify OAEP padding.  
+                    //OAEP padding is only available on Microsoft Windows XP or
+                    //later.  
+                    return RSA.Decrypt(DataToDecrypt, DoOAEPPadding);
+                }
             }
             catch (CryptographicException e)
             {

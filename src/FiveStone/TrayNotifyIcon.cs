@@ -21,6 +21,13 @@ namespace FiveStone
 	    myTray.Icon = new System.Drawing.Icon("SMax3CP.ico");
 	    myTray.Visible = true;
 	    myTray.DoubleClick += new EventHandler(trayDoubleClickProcess);
+	    myRootWin.Closed += new EventHandler(rootWinClosedProcess);
+	}
+
+	// The container disposes the tray icon with it, so the icon leaves the tray.
+	private void rootWinClosedProcess(object Sender, EventArgs e)
+	{
+	    myComponents.Dispose();
 	}
 
 	private void trayDoubleClickProcess(object Sender, EventArgs e)
