@@ -18,6 +18,9 @@ namespace IcmpCore
 
             machine.AddPing("127.0.0.1");
             machine.AddTraceRoute("127.0.0.1");
+            // The monitor's threads are background threads, so the program waits here until it
+            // is stopped.
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
     }
 

@@ -51,10 +51,13 @@ namespace IcmpCore
         {
             packetCreatorStart = new ThreadStartPacketCreator(this);
             packetCreator=new System.Threading.Thread(packetCreatorStart.CreatePacketStart );
+            // Background threads, so that they don't keep the process alive once the program ends.
+            packetCreator.IsBackground = true;
             packetCreator.Start();
 
             packetReplyRegisterStart = new ThreadStartPacketReplyRegister(this);
             packetReplyRegister = new System.Threading.Thread(packetReplyRegisterStart.PacketReplyRegisterStart);
+            packetReplyRegister.IsBackground = true;
             packetReplyRegister.Start();
         }
 

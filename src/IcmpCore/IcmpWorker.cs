@@ -65,8 +65,19 @@ namespace IcmpCore
                 {
                     result.ReplyTime =DateTime.Now.Ticks;
                     result.Reply = e.Reply;
-                    if(isNeedDns)
-                           result.GetIPHostEntry();
+                    // A reply whose address has no host name, or a timed-out hop (0.0.0.0), keeps
+                    // Dns null instead of throwing out of the handler with the worker left busy.
+                    try
+                    {
+                        if(isNeedDns)
+                               result.GetIPHostEntry();
+                    }
+                    catch (System.Net.Sockets.SocketException)
+                    {
+                    }
+                    catch (ArgumentException)
+                    {
+                    }
                     resultQueue.EnQueue(result);
                 }
             }

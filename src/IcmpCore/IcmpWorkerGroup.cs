@@ -34,6 +34,7 @@ namespace IcmpCore
             InnerStart = new ThreadInnerStart(this);
 
             SendPacket = new System.Threading.Thread(InnerStart.SendPacketStart);
+            SendPacket.IsBackground = true;
 
             for (int i = 0; i < Workers.Length; ++i)
             {
