@@ -29,12 +29,12 @@ namespace ColorBall
 	{
 	    g.time = DateTime.Now;
 	    grades.AddLast(g);
-	    taxisGrades();
+	    sortGrades();
 	    saveGrades();
 	    InvalidateVisual();
 	}
 
-	private void taxisGrades()
+	private void sortGrades()
 	{
 	    LinkedList<Grade> sorted = new LinkedList<Grade>();
 
@@ -79,7 +79,7 @@ namespace ColorBall
 	    br.Close();
 	    fs.Close();
 
-	    taxisGrades();
+	    sortGrades();
 	}
 
 	private void saveGrades()

@@ -95,7 +95,7 @@ namespace FiveStone
         /// moves it, so the cost is quadratic in the number of saved grades. Equal grades keep
         /// their earlier order because only a strictly greater grade replaces the candidate.
         /// </summary>
-        private void taxisGrades()
+        private void sortGrades()
         {
             LinkedList<Grade> newGrades = new LinkedList<Grade>();
             while (true)
@@ -150,7 +150,7 @@ namespace FiveStone
                 reader.Close();
                 fs.Close();
             }
-            taxisGrades();
+            sortGrades();
         }
         /// <summary>
         /// Writes every grade in current order as an Int32 followed by Int64 ticks, the layout
@@ -444,7 +444,7 @@ namespace FiveStone
                 newGrade.time = DateTime.Now;
 
                 grades.AddLast(newGrade);
-                taxisGrades();
+                sortGrades();
                 saveGrades();
                 MessageBox.Show("游戏结束！得分=" + myCoreData.grade);
                 myCoreData = new BoardData(myRule);
@@ -481,7 +481,7 @@ namespace FiveStone
                     newGrade.time = DateTime.Now;
 
                     grades.AddLast(newGrade);
-                    taxisGrades();
+                    sortGrades();
                     saveGrades();
                     MessageBox.Show("游戏结束！得分=" + myCoreData.grade);
                     myCoreData = new BoardData(myRule);
@@ -571,7 +571,7 @@ namespace FiveStone
 
         /// <summary>
         /// The top 10 grades are listed beside the preview grid in list order, which is descending
-        /// after taxisGrades, at 4/5 of a half-cell apart.
+        /// after sortGrades, at 4/5 of a half-cell apart.
         /// </summary>
         private void drawGrade(System.Windows.Media.DrawingContext dc)
         {

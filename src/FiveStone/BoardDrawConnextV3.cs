@@ -82,7 +82,7 @@ namespace FiveStone
         /// Sorts grades by score, highest first, using a repeated pick of the maximum. Among equal
         /// scores the one earlier in the list comes first. An empty list stays empty.
         /// </summary>
-        private void taxisGrades()
+        private void sortGrades()
         {
             LinkedList<Grade> newGrades = new LinkedList<Grade>();
             while (true)
@@ -131,7 +131,7 @@ namespace FiveStone
                 io.Close();
                 fs.Close();
             }
-            taxisGrades();
+            sortGrades();
         }
 
         /// <summary>
@@ -520,7 +520,7 @@ namespace FiveStone
                 g.grade = myCoreData.grade;
                 g.time = DateTime.Now;
                 grades.AddLast(g);
-                taxisGrades();
+                sortGrades();
                 saveGrades();
                 MessageBox.Show("游戏结束！得分="+myCoreData.grade);
                 myCoreData = new BoardData(myRule);
@@ -563,7 +563,7 @@ namespace FiveStone
                 g.grade = myCoreData.grade;
                 g.time = DateTime.Now;
                 grades.AddLast(g);
-                taxisGrades();
+                sortGrades();
                 saveGrades();
                 MessageBox.Show("游戏结束！得分="+myCoreData.grade);
                 myCoreData = new BoardData(myRule);
