@@ -23,12 +23,12 @@ namespace ColorBall
         /// The parameter order differs from the button indices: quit is button 1 and full screen is
         /// button 2.
         /// </summary>
-        public ColorBallButtonPaneV2(RoutedEventHandler onClockNew,
-                                                      RoutedEventHandler onClockQuit,
-                                                      RoutedEventHandler onClockFull,
-                                                      RoutedEventHandler onClockRegister,
-                                                      RoutedEventHandler onClockBuy,
-                                                      RoutedEventHandler onClockHelp
+        public ColorBallButtonPaneV2(RoutedEventHandler onClickNew,
+                                                      RoutedEventHandler onClickQuit,
+                                                      RoutedEventHandler onClickFull,
+                                                      RoutedEventHandler onClickRegister,
+                                                      RoutedEventHandler onClickBuy,
+                                                      RoutedEventHandler onClickHelp
 
             )
         {
@@ -36,12 +36,12 @@ namespace ColorBall
             createButton();
 
 
-            button[0].Click += onClockNew;
-            button[2].Click += onClockFull;
-            button[1].Click += onClockQuit;
-            button[3].Click += onClockRegister;
-            button[4].Click += onClockBuy;
-            button[5].Click += onClockHelp;
+            button[0].Click += onClickNew;
+            button[2].Click += onClickFull;
+            button[1].Click += onClickQuit;
+            button[3].Click += onClickRegister;
+            button[4].Click += onClickBuy;
+            button[5].Click += onClickHelp;
 
 
         }
@@ -52,35 +52,33 @@ namespace ColorBall
                 return;
             }
 
-            // Despite the names, w is the button height (23) and h is the base width (50).
-            double w = 23;
-            double h = 50;
+            double buttonHeight = 23;
+            double buttonWidth = 50;
 
 
 
-            button[0].Height = w; button[0].Width = h;
-            button[1].Height = w; button[1].Width = h;
+            button[0].Height = buttonHeight; button[0].Width = buttonWidth;
+            button[1].Height = buttonHeight; button[1].Width = buttonWidth;
 
             // Full screen and register span two widths plus the gap: 50*2+5 = 105.
-            button[2].Height = w; button[2].Width = h * 2 + 5;
-            button[3].Height = w; button[3].Width = h * 2 + 5;
+            button[2].Height = buttonHeight; button[2].Width = buttonWidth * 2 + 5;
+            button[3].Height = buttonHeight; button[3].Width = buttonWidth * 2 + 5;
 
             // Purchase is 60 wide and help is 40. Help starts at 65, which is purchase's width
             // plus a 5-pixel gap, so the two share the last row.
-            button[4].Height = w; button[4].Width = h + 10;
-            button[5].Height = w; button[5].Width = h - 10;
+            button[4].Height = buttonHeight; button[4].Width = buttonWidth + 10;
+            button[5].Height = buttonHeight; button[5].Width = buttonWidth - 10;
 
-            double width = button[0].Width;
             double height = button[0].Height;
 
             // Rows step by height plus 3, giving y = 0, 26, 52 and 78.
             Canvas.SetLeft(button[0], 0); Canvas.SetTop(button[0], 0);
-            Canvas.SetLeft(button[1], (h + 5)); Canvas.SetTop(button[1], 0);
+            Canvas.SetLeft(button[1], (buttonWidth + 5)); Canvas.SetTop(button[1], 0);
 
             Canvas.SetLeft(button[2], 0); Canvas.SetTop(button[2], height + 3);
             Canvas.SetLeft(button[3], 0); Canvas.SetTop(button[3], height * 2 + 6);
             Canvas.SetLeft(button[4], 0); Canvas.SetTop(button[4], height * 3 + 9);
-            Canvas.SetLeft(button[5], (h + 5 + 10)); Canvas.SetTop(button[5], height * 3 + 9);
+            Canvas.SetLeft(button[5], (buttonWidth + 5 + 10)); Canvas.SetTop(button[5], height * 3 + 9);
 
 
         }
@@ -153,18 +151,18 @@ namespace ColorBall
         /// </summary>
         public ColorBallButtonPane(string file, ColorBallRule rule
             ,
-                                                        RoutedEventHandler onClockNew,
-                                                        RoutedEventHandler onClockOpen,
-                                                        RoutedEventHandler onClockSave,
-                                                        RoutedEventHandler onClockQuit,
-                                                        RoutedEventHandler onClockFull,
-                                                        RoutedEventHandler onClockUpGrade,
-                                                        RoutedEventHandler onClockPrevToBegin,
-                                                        RoutedEventHandler onClockPrev5,
-                                                        RoutedEventHandler onClockPrev,
-                                                        RoutedEventHandler onClockNext,
-                                                        RoutedEventHandler onClockNext5,
-                                                        RoutedEventHandler onClockNextToEnd
+                                                        RoutedEventHandler onClickNew,
+                                                        RoutedEventHandler onClickOpen,
+                                                        RoutedEventHandler onClickSave,
+                                                        RoutedEventHandler onClickQuit,
+                                                        RoutedEventHandler onClickFull,
+                                                        RoutedEventHandler onClickUpGrade,
+                                                        RoutedEventHandler onClickPrevToBegin,
+                                                        RoutedEventHandler onClickPrev5,
+                                                        RoutedEventHandler onClickPrev,
+                                                        RoutedEventHandler onClickNext,
+                                                        RoutedEventHandler onClickNext5,
+                                                        RoutedEventHandler onClickNextToEnd
 
             )
         {
@@ -180,19 +178,19 @@ namespace ColorBall
             createButton();
 
 
-            button[0].Click += onClockNew;
-            button[1].Click += onClockOpen;
-            button[2].Click += onClockSave;
-            button[3].Click += onClockQuit;
-            button[4].Click += onClockFull;
-            button[5].Click += onClockUpGrade;
+            button[0].Click += onClickNew;
+            button[1].Click += onClickOpen;
+            button[2].Click += onClickSave;
+            button[3].Click += onClickQuit;
+            button[4].Click += onClickFull;
+            button[5].Click += onClickUpGrade;
 
-            button[6].Click += onClockPrevToBegin;
-            button[7].Click += onClockPrev5;
-            button[8].Click += onClockPrev;
-            button[9].Click += onClockNext;
-            button[10].Click += onClockNext5;
-            button[11].Click += onClockNextToEnd;
+            button[6].Click += onClickPrevToBegin;
+            button[7].Click += onClickPrev5;
+            button[8].Click += onClickPrev;
+            button[9].Click += onClickNext;
+            button[10].Click += onClickNext5;
+            button[11].Click += onClickNextToEnd;
 
         }
 
@@ -225,17 +223,16 @@ namespace ColorBall
                 return;
             }
 
-            // w is the height (24) and h is the width (50). Columns sit 55 apart: x = 0, 55, 110,
-            // 165, 220, 275.
-            double w = 24;
-            double h = 50;
+            // Columns sit 55 apart: x = 0, 55, 110, 165, 220, 275.
+            double buttonHeight = 24;
+            double buttonWidth = 50;
 
 
 
             for (int i = 0; i < Length; i++)
             {
-                button[i].Height = w;
-                button[i].Width = h;
+                button[i].Height = buttonHeight;
+                button[i].Width = buttonWidth;
             }
 
             double width = button[0].Width;
@@ -261,79 +258,79 @@ namespace ColorBall
             double adjustY = height * 2 + 10;
 
 
-            myTextBlockWidth.Height = w;
+            myTextBlockWidth.Height = buttonHeight;
             Canvas.SetLeft(myTextBlockWidth, 0);
             Canvas.SetTop(myTextBlockWidth, adjustY);
 
-            myTextBlockHeight.Height = w;
+            myTextBlockHeight.Height = buttonHeight;
             Canvas.SetLeft(myTextBlockHeight, 0);
             Canvas.SetTop(myTextBlockHeight, adjustY + height + 5);
 
-            myTextBlockColor.Height = w;
+            myTextBlockColor.Height = buttonHeight;
             Canvas.SetLeft(myTextBlockColor, 0);
             Canvas.SetTop(myTextBlockColor, adjustY + (height + 5) * 2);
 
-            myTextBlockDel.Height = w;
+            myTextBlockDel.Height = buttonHeight;
             Canvas.SetLeft(myTextBlockDel, 0);
             Canvas.SetTop(myTextBlockDel, adjustY + (height + 5) * 3);
 
-            myTextBlockEveryCreate.Height = w;
+            myTextBlockEveryCreate.Height = buttonHeight;
             Canvas.SetLeft(myTextBlockEveryCreate, 0);
             Canvas.SetTop(myTextBlockEveryCreate, adjustY + (height + 5) * 4);
 
-            myTextBlockInitCreate.Height = w;
+            myTextBlockInitCreate.Height = buttonHeight;
             Canvas.SetLeft(myTextBlockInitCreate, 0);
             Canvas.SetTop(myTextBlockInitCreate, adjustY + (height + 5) * 5);
 
-            myTextBlockGradeFile.Height = w;
+            myTextBlockGradeFile.Height = buttonHeight;
             Canvas.SetLeft(myTextBlockGradeFile, 0);
             Canvas.SetTop(myTextBlockGradeFile, adjustY + (height + 5) * 6);
 
-            myTextBlockType1.Height = w;
+            myTextBlockType1.Height = buttonHeight;
             Canvas.SetLeft(myTextBlockType1, 0);
             Canvas.SetTop(myTextBlockType1, adjustY + (height + 5) * 7);
 
-            myTextBlockType2.Height = w;
+            myTextBlockType2.Height = buttonHeight;
             Canvas.SetLeft(myTextBlockType2, 0);
             Canvas.SetTop(myTextBlockType2, adjustY + (height + 5) * 8);
 
             //--------------
 
-            myTextBoxWidth.Height = w;
+            myTextBoxWidth.Height = buttonHeight;
             // Text boxes sit at x 50, to the right of their labels at x 0. They share the label
             // rows.
             Canvas.SetLeft(myTextBoxWidth, 50);
             Canvas.SetTop(myTextBoxWidth, adjustY);
 
-            myTextBoxHeight.Height = w;
+            myTextBoxHeight.Height = buttonHeight;
             Canvas.SetLeft(myTextBoxHeight, 50);
             Canvas.SetTop(myTextBoxHeight, adjustY + (height + 5) * 1);
 
-            myTextBoxColor.Height = w;
+            myTextBoxColor.Height = buttonHeight;
             Canvas.SetLeft(myTextBoxColor, 50);
             Canvas.SetTop(myTextBoxColor, adjustY + (height + 5) * 2);
 
-            myTextBoxDel.Height = w;
+            myTextBoxDel.Height = buttonHeight;
             Canvas.SetLeft(myTextBoxDel, 50);
             Canvas.SetTop(myTextBoxDel, adjustY + (height + 5) * 3);
 
-            myTextBoxEveryCreate.Height = w;
+            myTextBoxEveryCreate.Height = buttonHeight;
             Canvas.SetLeft(myTextBoxEveryCreate, 50);
             Canvas.SetTop(myTextBoxEveryCreate, adjustY + (height + 5) * 4);
 
-            myTextBoxInitCreate.Height = w;
+            myTextBoxInitCreate.Height = buttonHeight;
             Canvas.SetLeft(myTextBoxInitCreate, 50);
             Canvas.SetTop(myTextBoxInitCreate, adjustY + (height + 5) * 5);
 
-            myTextBoxGradeFile.Height = w;
+            myTextBoxGradeFile.Height = buttonHeight;
             Canvas.SetLeft(myTextBoxGradeFile, 50);
             Canvas.SetTop(myTextBoxGradeFile, adjustY + (height + 5) * 6);
 
-            myTextBoxType1.Height = w;
+            myTextBoxType1.Height = buttonHeight;
             Canvas.SetLeft(myTextBoxType1, 50);
             Canvas.SetTop(myTextBoxType1, adjustY + (height + 5) * 7);
 
-            myTextBoxType2.Height = w;
+            myTextBoxType2.Height = buttonHeight;
             Canvas.SetLeft(myTextBoxType2, 50);
             Canvas.SetTop(myTextBoxType2, adjustY + (height + 5) * 8);
         }
