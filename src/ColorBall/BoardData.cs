@@ -116,14 +116,12 @@ namespace ColorBall
         {
             // Adding Width before the modulo keeps the result non-negative when trans is negative.
             // This only holds while trans > -Width.
-            int temp = (source + trans + rule.Width) % rule.Width;
-            return (byte)temp;
+            return (byte)((source + trans + rule.Width) % rule.Width);
         }
 
         private byte transformY(byte source, int trans)
         {
-            int temp = (source + trans + rule.Height) % rule.Height;
-            return (byte)temp;
+            return (byte)((source + trans + rule.Height) % rule.Height);
         }
 
         /*
@@ -849,7 +847,6 @@ namespace ColorBall
         }
         public int emptyRatio()
         {
-            int value = 0;
             int res = 0;
             for (byte x = 0; x < rule.Width; x++)
             {
@@ -862,8 +859,7 @@ namespace ColorBall
                 }
             }
             // This is integer percent, rounded down. For example, 40 empty cells of 81 gives 49.
-            value = res * 100 / rule.Width / rule.Height;
-            return value;
+            return res * 100 / rule.Width / rule.Height;
         }
         public bool isValid(byte x, byte y)
         {

@@ -238,7 +238,6 @@ namespace ColorBall
 
                     // A selected ball is added to staticBalls so that isFull counts it and later
                     // static renders still draw it; with none selected nothing is added.
-                    myRenderData.staticBalls = myRenderData.selectModeStaticBalls;
                     myRenderData.staticBalls = new Queue<BallData>();
                     foreach (BallData b in myRenderData.selectModeStaticBalls)
                     {
@@ -655,7 +654,7 @@ namespace ColorBall
         /// neighbours only. Ghost copies a whole board apart and diagonals at 2 steps fail the
         /// test.
         /// </summary>
-        bool adjcent(Point p1, Point p2)
+        bool adjacent(Point p1, Point p2)
         {
             double dx = Math.Abs(p1.X - p2.X);
             double dy = Math.Abs(p1.Y - p2.Y);
@@ -900,7 +899,7 @@ namespace ColorBall
                 {
                     foreach (Point pt in pps.points)
                     {
-                        if (adjcent(pt, currentPoint))
+                        if (adjacent(pt, currentPoint))
                         {
                             movePath.AddLast(pt);
                             // Removing the used copy stops a later chain from running through the
@@ -1387,7 +1386,7 @@ namespace ColorBall
                 {
                     foreach (Point pt in pps.points)
                     {
-                        if (adjcent(pt, currentPoint))
+                        if (adjacent(pt, currentPoint))
                         {
                             movePath.AddLast(pt);
                             // Removing the used copy stops a later chain from reusing it.

@@ -11,17 +11,17 @@ namespace ColorBall
     {
         LinkedList<BallData> futureBalls;
         ColorBallRule rule;
-        ColorBallReport hintDsiplay;
+        ColorBallReport hintDisplay;
         double bx;
         double by;
         BallColors ballColors =new BallColors();
         double step = 100;
         double ballRadius = 45;
-        public ColorBallHintGui(ColorBallRule rule, LinkedList<BallData> fb, ColorBallReport hintDsiplay)
+        public ColorBallHintGui(ColorBallRule rule, LinkedList<BallData> fb, ColorBallReport hintDisplay)
         {
             this.rule = rule;
             this.futureBalls = fb;
-            this.hintDsiplay = hintDsiplay;
+            this.hintDisplay = hintDisplay;
             MouseLeftButtonDown += new MouseButtonEventHandler(MouseLeftButtonSelectProcess); 
             LayoutUpdated += new EventHandler(myLayout);
         }
@@ -54,7 +54,7 @@ namespace ColorBall
             {
                 if (count == pos)
                 {
-                    hintDsiplay(item);
+                    hintDisplay(item);
                     return;
                 }
                 count++;

@@ -196,7 +196,7 @@ namespace ColorBall
                 {
                     boardCore.selected = p;
                     board.myRenderData = boardCore.createColorBallRenderData();
-                    board.InvalidateVisual();;
+                    board.InvalidateVisual();
                 }
                 else
                 {
