@@ -53,7 +53,7 @@ namespace FiveStone
             // since the last draw.
             this.LayoutUpdated += reDrawAll;
 
-            this.MouseLeftButtonDown += MouseLeftButtonUpProcess;
+            this.MouseLeftButtonDown += MouseLeftButtonDownProcess;
         }
 
 
@@ -242,27 +242,27 @@ namespace FiveStone
             reDrawAllDo();
         }
 
-        int counter1 = 0;
-        int counter2 = 0;
+        int skippedRedraws = 0;
+        int fullRedraws = 0;
         /// <summary>
-        /// counter1 counts skipped calls and counter2 counts full redraws; neither affects drawing.
+        /// The two counters only count calls; neither affects drawing.
         /// </summary>
         private void reDrawAllDo()
         {
-            System.Windows.Size QZLFrameWork = this.RenderSize;
+            System.Windows.Size renderSize = this.RenderSize;
 
             // Returning early here keeps the OnRender and LayoutUpdated calls from rebuilding the
             // children on every pass.
-            if (lastSize.Equals(QZLFrameWork))
+            if (lastSize.Equals(renderSize))
             {
-                counter1++;
+                skippedRedraws++;
                 return;
             }
-            lastSize = QZLFrameWork;
+            lastSize = renderSize;
 
             bx = 5;
             by = 5;
-            step = drawBoard(bx, by, QZLFrameWork.Width - bx, QZLFrameWork.Height - by, myRule.Width, myRule.Height);
+            step = drawBoard(bx, by, renderSize.Width - bx, renderSize.Height - by, myRule.Width, myRule.Height);
 
             // Old stone ellipses must come off the canvas before the new list replaces the field,
             // or they would stay drawn.
@@ -284,14 +284,14 @@ namespace FiveStone
             }
             drawBeSelectedStone(bx, by, step, myCoreData);
 
-            counter2++;
+            fullRedraws++;
         }
 
         /// <summary>
         /// Maps the click to a cell by scanning columns and rows against bx, by and step; points on
         /// a grid line or outside leave -1, which isValid is expected to reject.
         /// </summary>
-        void MouseLeftButtonUpProcess(object sender, MouseEventArgs e)
+        void MouseLeftButtonDownProcess(object sender, MouseEventArgs e)
         {
             Point aPoint = e.GetPosition(this);
 

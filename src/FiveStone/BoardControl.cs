@@ -163,7 +163,7 @@ namespace FiveStone
 
             // This is a breadth-first search that moves outward one ring of cells per pass. Each
             // BoardPath stores the cells walked so far plus its current end in dest.
-            LinkedList<BoardPath> tryPathLlist = new LinkedList<BoardPath>(); ;
+            LinkedList<BoardPath> tryPathLlist = new LinkedList<BoardPath>();
             BoardPath tp = new BoardPath();
             tp.dest = source;
             tryPathLlist.AddFirst( tp );
@@ -173,7 +173,7 @@ namespace FiveStone
             // reused afterwards.
             while( g.mem.Count != 0 )
             {
-                LinkedList<BoardPath> newTryPathLlist = new LinkedList<BoardPath>(); ;
+                LinkedList<BoardPath> newTryPathLlist = new LinkedList<BoardPath>();
                 foreach( BoardPath p in tryPathLlist )
                 {
                     LinkedList<BoardPos> delList = new LinkedList<BoardPos>();
@@ -813,8 +813,6 @@ namespace FiveStone
 
         public int emptyRatio()
         {
-            int ratio = 0;
-
             int emptyCount = 0;
             for( int i = 0 ; i < Width ; i++ )
             {
@@ -828,8 +826,7 @@ namespace FiveStone
             }
             // An integer percentage, rounded down. For example, 40 empty cells out of 81 gives
             // 4000/81 = 49.
-            ratio = emptyCount * 100 / Width / Height;
-            return ratio;
+            return emptyCount * 100 / Width / Height;
         }
 
         /// <summary>
@@ -1112,18 +1109,18 @@ namespace FiveStone
 
             // Counts every flagged cell, including flags left over from an earlier call that have
             // not been cleared yet.
-            int glayS = 0;
+            int delCount = 0;
             for (int i = 0; i < Width; i++)
             {
                 for (int j = 0; j < Height; j++)
                 {
                     if (delFlag[i, j])
                     {
-                        glayS += 1;
+                        delCount += 1;
                     }
                 }
             }
-            return glayS;
+            return delCount;
         }
 
         /// <summary>
