@@ -36,9 +36,9 @@ namespace FiveStone
         string gradeFilename = "grade.dat";
 
         private Button myNew = new Button();
-        private Button myGrade = new Button();
+        private Button myFullScreen = new Button();
         private Button myExit = new Button();
-        private Button mySend = new Button();
+        private Button myHelp = new Button();
 
         public BoardDrawConnextV2(FiveStoneRule rule, Window fatherWin)
         {
@@ -77,10 +77,9 @@ namespace FiveStone
             DateTime now = DateTime.Now;
             Random ran = new Random();
             int randInt = ran.Next(20, 145);
-            // DateTime ticks are 100 ns each, so randInt * 10 * 1000 * 1000 is randInt seconds: a
-            // draw of 20 waits 20 s, a draw of 144 waits 144 s. The delay is redrawn on every
+            // The wait is randInt seconds: a draw of 20 waits 20 s, a draw of 144 waits 144 s. The delay is redrawn on every
             // click, and only the search panel is refreshed here.
-            if ((now.Ticks - lastFlushAdTime.Ticks) > randInt * 10 * 1000 * 1000)
+            if ((now.Ticks - lastFlushAdTime.Ticks) > randInt * TimeSpan.TicksPerSecond)
             {
                 lastFlushAdTime = now;
                 searchBrowser.Refresh();
@@ -172,17 +171,17 @@ namespace FiveStone
         private void createButton()
         {
             myNew.Content = "新建";
-            myGrade.Content = "全屏";
+            myFullScreen.Content = "全屏";
             myExit.Content = "退出";
-            mySend.Content = "帮助";
+            myHelp.Content = "帮助";
             this.Children.Add(myNew);
-            this.Children.Add(myGrade);
+            this.Children.Add(myFullScreen);
             this.Children.Add(myExit);
-            this.Children.Add(mySend);
+            this.Children.Add(myHelp);
             myNew.Click += new RoutedEventHandler(myNewOnClick);
-            myGrade.Click += new RoutedEventHandler(myGradeOnClick);
+            myFullScreen.Click += new RoutedEventHandler(myFullScreenOnClick);
             myExit.Click += new RoutedEventHandler(myExitOnClick);
-            mySend.Click += new RoutedEventHandler(mySendOnClick);
+            myHelp.Click += new RoutedEventHandler(myHelpOnClick);
         }
         private void myNewOnClick(object sender, RoutedEventArgs e)
         {
@@ -190,14 +189,14 @@ namespace FiveStone
             InvalidateVisual();
         }
         bool windowScreenMode = true;
-        private void myGradeOnClick(object sender, RoutedEventArgs e)
+        private void myFullScreenOnClick(object sender, RoutedEventArgs e)
         {
             if (windowScreenMode)
             {
                 fatherWin.WindowState = WindowState.Maximized;
                 fatherWin.WindowStyle = WindowStyle.None;
                 fatherWin.ResizeMode = ResizeMode.NoResize;
-                myGrade.Content = "还原";
+                myFullScreen.Content = "还原";
                 windowScreenMode = false;
             }
             else
@@ -205,7 +204,7 @@ namespace FiveStone
                 fatherWin.WindowState = WindowState.Normal;
                 fatherWin.WindowStyle = WindowStyle.SingleBorderWindow;
                 fatherWin.ResizeMode = ResizeMode.CanResizeWithGrip;
-                myGrade.Content = "全屏";
+                myFullScreen.Content = "全屏";
                 windowScreenMode = true;
 
             }
@@ -215,7 +214,7 @@ namespace FiveStone
         {
             Environment.Exit(0);
         }
-        private void mySendOnClick(object sender, RoutedEventArgs e)
+        private void myHelpOnClick(object sender, RoutedEventArgs e)
         {
             MessageBox.Show("希望您喜欢这个小游戏！\n左上的提示是将来出现的彩球的颜色和位置。其它就不用我说什么了吧！\n有什么改进意见请发邮件告诉我！谢谢.\n 如果您能够关注右下广告条中的内容,并点开看看，就是对作者的帮助！\n                                  lineplay 2009 10  \n                                  邮箱 ：lineplay@mail.example\n                                  主页 ：http://www.lineplay.example");
         }
@@ -234,31 +233,31 @@ namespace FiveStone
 
             computeParamter();
 
-            double waitButtonHeight = 24;
+            double buttonHeight = 24;
             // Button height is 24 but never taller than half a cell, so on small windows the
             // buttons shrink with the preview grid.
-            if (waitButtonHeight > step2)
-                waitButtonHeight = step2;
+            if (buttonHeight > step2)
+                buttonHeight = step2;
 
             myNew.Width = step2 * 1.4;
-            myNew.Height = waitButtonHeight;
+            myNew.Height = buttonHeight;
             Canvas.SetLeft(myNew, bx2 + step2 * 1.5);
             Canvas.SetTop(myNew, by2 +step2 * 8.5);
 
-            myGrade.Width = step2 * 1.4;
-            myGrade.Height = waitButtonHeight;
-            Canvas.SetLeft(myGrade, bx2);
-            Canvas.SetTop(myGrade, by2 + step2 * 8.5);
+            myFullScreen.Width = step2 * 1.4;
+            myFullScreen.Height = buttonHeight;
+            Canvas.SetLeft(myFullScreen, bx2);
+            Canvas.SetTop(myFullScreen, by2 + step2 * 8.5);
 
             myExit.Width = step2 * 1.4;
-            myExit.Height = waitButtonHeight;
+            myExit.Height = buttonHeight;
             Canvas.SetLeft(myExit, bx2 + step2 * 1.5 );
-            Canvas.SetTop(myExit, by2 + step2 * 8.5 + myGrade.Height + 5);
+            Canvas.SetTop(myExit, by2 + step2 * 8.5 + myFullScreen.Height + 5);
 
-            mySend.Width = step2 * 1.4;
-            mySend.Height = waitButtonHeight;
-            Canvas.SetLeft(mySend, bx2);
-            Canvas.SetTop(mySend, by2 + step2 * 8.5 + myGrade.Height + 5);
+            myHelp.Width = step2 * 1.4;
+            myHelp.Height = buttonHeight;
+            Canvas.SetLeft(myHelp, bx2);
+            Canvas.SetTop(myHelp, by2 + step2 * 8.5 + myFullScreen.Height + 5);
 
 
             double adWidth = 250.0;
@@ -271,18 +270,18 @@ namespace FiveStone
             Canvas.SetLeft(adHost2, bx2 + step2 * 3);
             // The top is offset by -75, the panel height, so the panel's bottom edge lines up with
             // the bottom of the second button row.
-            Canvas.SetTop(adHost2, by2 + step2 * 8.5 + myGrade.Height * 2 + 5 - 75);
+            Canvas.SetTop(adHost2, by2 + step2 * 8.5 + myFullScreen.Height * 2 + 5 - 75);
 
             // The WinForms browser needs integer pixel sizes, while the host takes doubles and is
             // 4 units larger so the browser fills it. The host starts 2 left of bx2 to cover the
             // margin.
             searchBrowser.Width = (int)(ex - bx2 + 4);
-            searchBrowser.Height = (int)(ey - (by2 + step2 * 8.5 + myGrade.Height * 2 + 5));
+            searchBrowser.Height = (int)(ey - (by2 + step2 * 8.5 + myFullScreen.Height * 2 + 5));
             searchHost.Width = ex - bx2 + 4;
-            searchHost.Height = ey - (by2 + step2 * 8.5 + myGrade.Height * 2 + 5)+4;
+            searchHost.Height = ey - (by2 + step2 * 8.5 + myFullScreen.Height * 2 + 5)+4;
 
             Canvas.SetLeft(searchHost, bx2 - 2);
-            Canvas.SetTop(searchHost, by2 + step2 * 8.5 + myGrade.Height * 2 + 5);
+            Canvas.SetTop(searchHost, by2 + step2 * 8.5 + myFullScreen.Height * 2 + 5);
 
         }
 
@@ -405,10 +404,10 @@ namespace FiveStone
             int futurePosIndex = getPos2(e);
             if (futurePosIndex >= 0 && futurePosIndex < myCoreData.futureStones.Count)
             {
-                int iii = 0;
+                int index = 0;
                 foreach (StoneData iData in myCoreData.futureStones)
                 {
-                    if (iii == futurePosIndex)
+                    if (index == futurePosIndex)
                     {
                         // The previewed target cell has already been filled, so a fresh empty cell
                         // is taken from createStone(1) and written into the preview entry. The
@@ -428,7 +427,7 @@ namespace FiveStone
                         InvalidateVisual();
                         break;
                     }
-                    iii++;
+                    index++;
                 }
                 return;
             }
@@ -499,8 +498,8 @@ namespace FiveStone
         {
             int futurePosIndex=-1;
             Point pos = e.GetPosition(this);
-            double x = (double )pos.X;
-            double y = (double)pos.Y;
+            double x = pos.X;
+            double y = pos.Y;
             int tempX = -1;
             int tempY = -1;
             for (int i = 0; i < myRule.EveryCreate; i++)
@@ -531,8 +530,8 @@ namespace FiveStone
         private BoardPos getPos(System.Windows.Input.MouseEventArgs e)
         {
             Point pos = e.GetPosition(this);
-            double x = (double)pos.X;
-            double y = (double)pos.Y;
+            double x = pos.X;
+            double y = pos.Y;
             int tempX = -1;
             int tempY = -1;
             for (int i = 0; i < myCoreData.Width; i++)
@@ -639,7 +638,7 @@ namespace FiveStone
 
             PointAnimationUsingPath pathAnimation = new PointAnimationUsingPath();
             pathAnimation.PathGeometry = animationPath;
-            pathAnimation.Duration = (Duration)TimeSpan.FromSeconds(0.3);
+            pathAnimation.Duration = TimeSpan.FromSeconds(0.3);
             pathAnimation.RepeatBehavior = RepeatBehavior.Forever;
             dc.DrawEllipse(stoneColors.myColors[myCoreData.myCoreData[myCoreData.selectX, myCoreData.selectY]], null, new Point(firstMovetempX + stoneRadius, firstMovetempY - stoneRadius), pathAnimation.CreateClock(), stoneRadius, null, stoneRadius,null);
 
@@ -694,7 +693,7 @@ namespace FiveStone
             PointAnimationUsingPath pathAnimation = new PointAnimationUsingPath();
             pathAnimation.PathGeometry = animationPath;
             // 24 ms per step: a 6-point path takes (6-1)*0.024 = 0.12 s.
-            pathAnimation.Duration = (Duration)TimeSpan.FromSeconds((path.Count-1)*0.024);
+            pathAnimation.Duration = TimeSpan.FromSeconds((path.Count-1)*0.024);
 
             AnimationClock clock = pathAnimation.CreateClock();
             // Completion switches to MoveContinueMode, which draws deletions and new balls and

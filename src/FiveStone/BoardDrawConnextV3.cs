@@ -23,9 +23,9 @@ namespace FiveStone
         String gradeFilename = "grade.dat";
 
         Button myNew = new Button();
-        Button myGrade = new Button();
+        Button myFullScreen = new Button();
         Button myExit = new Button();
-        Button mySend = new Button();
+        Button myHelp = new Button();
 
         Boolean windowScreenMode = true;
 
@@ -154,18 +154,18 @@ namespace FiveStone
         private void createButton()
         {
             myNew.Content = "新建";
-            myGrade.Content = "全屏";
+            myFullScreen.Content = "全屏";
             myExit.Content = "退出";
-            mySend.Content = "帮助";
+            myHelp.Content = "帮助";
             this.Children.Add(myNew);
-            this.Children.Add(myGrade);
+            this.Children.Add(myFullScreen);
             this.Children.Add(myExit);
-            this.Children.Add(mySend);
+            this.Children.Add(myHelp);
 
             myNew.Click += new RoutedEventHandler(myNewOnClick);
-            myGrade.Click += new RoutedEventHandler(myGradeOnClick);
+            myFullScreen.Click += new RoutedEventHandler(myFullScreenOnClick);
             myExit.Click += new RoutedEventHandler(myExitOnClick);
-            mySend.Click+=new RoutedEventHandler(mySendOnClick);
+            myHelp.Click+=new RoutedEventHandler(myHelpOnClick);
         }
 
         private void createInput()
@@ -218,14 +218,14 @@ namespace FiveStone
             InvalidateVisual();
         }
 
-        private void myGradeOnClick(object sender, RoutedEventArgs e)
+        private void myFullScreenOnClick(object sender, RoutedEventArgs e)
         {
             if (windowScreenMode)
             {
                 fatherWin.WindowState = System.Windows.WindowState.Maximized;
                 fatherWin.WindowStyle = System.Windows.WindowStyle.None;
                 fatherWin.ResizeMode = System.Windows.ResizeMode.NoResize;
-                myGrade.Content = "还原";
+                myFullScreen.Content = "还原";
                 windowScreenMode = false;
             }
             else
@@ -233,7 +233,7 @@ namespace FiveStone
                 fatherWin.WindowState = System.Windows.WindowState.Normal;
                 fatherWin.WindowStyle = System.Windows.WindowStyle.SingleBorderWindow;
                 fatherWin.ResizeMode = System.Windows.ResizeMode.CanResizeWithGrip;
-                myGrade.Content = "全屏";
+                myFullScreen.Content = "全屏";
                 windowScreenMode = true;
             }
         }
@@ -246,7 +246,7 @@ namespace FiveStone
             System.Environment.Exit(0);
         }
 
-        private void mySendOnClick(object sender, RoutedEventArgs e)
+        private void myHelpOnClick(object sender, RoutedEventArgs e)
         {
             String message="希望您喜欢这个小游戏！" +
             "\n左上的提示是将来出现的彩球的颜色和位置。其它就不用我说什么了吧！" +
@@ -276,35 +276,34 @@ namespace FiveStone
 
             // Button height is capped at half a cell so the buttons do not overlap on a small
             // board.
-            double buttonInternal = 24;//缺省高度
-            if (buttonInternal > step2)
+            double buttonHeight = 24;//缺省高度
+            if (buttonHeight > step2)
             {
-                buttonInternal = step2;
+                buttonHeight = step2;
             }
             myNew.Width = step2 * 1.4;
-            myNew.Height = buttonInternal;
+            myNew.Height = buttonHeight;
             Canvas.SetLeft(myNew, bx2 + step2 * 1.5);
             Canvas.SetTop(myNew, by2 + step2*8.5);
 
-            myGrade.Width = step2 * 1.4;
-            myGrade.Height = buttonInternal;
-            Canvas.SetLeft(myGrade, bx2);
-            Canvas.SetTop(myGrade, by2 + step2 * 8.5);
+            myFullScreen.Width = step2 * 1.4;
+            myFullScreen.Height = buttonHeight;
+            Canvas.SetLeft(myFullScreen, bx2);
+            Canvas.SetTop(myFullScreen, by2 + step2 * 8.5);
 
             myExit.Width = step2 * 1.4;
-            myExit.Height = buttonInternal;
+            myExit.Height = buttonHeight;
             Canvas.SetLeft(myExit, bx2 + step2 * 1.5);
-            Canvas.SetTop(myExit, by2 + step2 * 8.5+myGrade.Height + 5);
+            Canvas.SetTop(myExit, by2 + step2 * 8.5+myFullScreen.Height + 5);
 
-            mySend.Width = step2 * 1.4;
-            mySend.Height = buttonInternal;
-            Canvas.SetLeft(mySend, bx2);
-            Canvas.SetTop(mySend, by2 + step2 * 8.5+myGrade.Height + 5);
+            myHelp.Width = step2 * 1.4;
+            myHelp.Height = buttonHeight;
+            Canvas.SetLeft(myHelp, bx2);
+            Canvas.SetTop(myHelp, by2 + step2 * 8.5+myFullScreen.Height + 5);
 
             // The inputs begin below the second row of buttons, one row every 25 pixels, with each
             // box 30 pixels right of its label.
-            double tly = 0;
-            tly=by2 + step2 * 8.5+myGrade.Height +  mySend.Height + 20;
+            double tly = by2 + step2 * 8.5+myFullScreen.Height +  myHelp.Height + 20;
 
             Canvas.SetLeft(myTextBlockWidth,bx2);
             Canvas.SetTop(myTextBlockWidth,tly);
@@ -748,7 +747,7 @@ namespace FiveStone
                         }
                         // Centre of cell (i, j), with the row flipped so j = 0 is the bottom row.
                         Point c = new Point(bx + step * i + step / 2, by + step * (myCoreData.Height-1-j) + step / 2);
-                        dc.DrawEllipse(stoneColors.myColors[(int)myCoreData.myCoreData[i, j]], null, c, stoneRadius, stoneRadius);
+                        dc.DrawEllipse(stoneColors.myColors[myCoreData.myCoreData[i, j]], null, c, stoneRadius, stoneRadius);
                     }
                 }
             }
@@ -777,7 +776,7 @@ namespace FiveStone
 
             // When a center clock is supplied the animation drives the centre, so the selected
             // stone bobs 3 pixels up and down around its cell forever.
-            dc.DrawEllipse(stoneColors.myColors[(int)myCoreData.myCoreData[myCoreData.selectX, myCoreData.selectY]], null,
+            dc.DrawEllipse(stoneColors.myColors[myCoreData.myCoreData[myCoreData.selectX, myCoreData.selectY]], null,
                 new Point(xx+stoneRadius, yy-stoneRadius),pathAnimation.CreateClock(), stoneRadius, null, stoneRadius, null);
         }
 
@@ -836,7 +835,7 @@ namespace FiveStone
             pathAnimation.Duration = TimeSpan.FromSeconds((path.Count-1)*0.024);
             var cc=pathAnimation.CreateClock();
             cc.Completed += new EventHandler(stoneMoveCompleted);
-            dc.DrawEllipse(stoneColors.myColors[(int)myCoreData.myCoreData[myCoreData.destX, myCoreData.destY]], null,
+            dc.DrawEllipse(stoneColors.myColors[myCoreData.myCoreData[myCoreData.destX, myCoreData.destY]], null,
                 new Point(xx+stoneRadius, yy - stoneRadius), cc, stoneRadius, null, stoneRadius, null);
         }
 
@@ -852,7 +851,7 @@ namespace FiveStone
                 {
                     if (myCoreData.delFlag[i, j])
                     {
-                        drawStoneDelete(dc, i, j, (int)myCoreData.myCoreData[i,j]);
+                        drawStoneDelete(dc, i, j, myCoreData.myCoreData[i,j]);
                     }
 
                 }
@@ -889,7 +888,7 @@ namespace FiveStone
                 {
                     if (myCoreData.createFlag[i, j])
                     {
-                        drawStoneCreate(dc, i, j , (int)myCoreData.myCoreData[i, j]);
+                        drawStoneCreate(dc, i, j , myCoreData.myCoreData[i, j]);
                         myCoreData.createFlag[i, j] = false;
                     }
                 }
@@ -932,25 +931,25 @@ namespace FiveStone
         {
             // Preview cells are half a board cell wide; these locals shadow the fields of the same
             // names and are recomputed here from step.
-            double stoneRadius=step/2;
+            double step2=step/2;
 
             double bx2 = bx + myRule.Width * step + 10;
             double by2 = by;
-            double stoneRadius2 = stoneRadius / 2 - stoneRadius / 16;
+            double stoneRadius2 = step2 / 2 - step2 / 16;
 
             Pen pen = new Pen(Brushes.Black, 1.2);
             // The preview grid has EveryCreate columns and Future rows, each half a board cell in
             // size.
             for (int j = 0; j <= myRule.EveryCreate; j++)
             {
-                Point p1 = new Point(bx2 + j * stoneRadius, by2);
-                Point p2 = new Point(bx2 + j * stoneRadius, by2 + myRule.Future * stoneRadius);
+                Point p1 = new Point(bx2 + j * step2, by2);
+                Point p2 = new Point(bx2 + j * step2, by2 + myRule.Future * step2);
                 dc.DrawLine(pen, p1, p2);
             }
             for (int j = 0; j <= myRule.Future; j++)
             {
-                Point p1 = new Point(bx2, by + j * stoneRadius);
-                Point p2 = new Point(bx2 + myRule.EveryCreate * stoneRadius, by + j * stoneRadius);
+                Point p1 = new Point(bx2, by + j * step2);
+                Point p2 = new Point(bx2 + myRule.EveryCreate * step2, by + j * step2);
                 dc.DrawLine(pen, p1, p2);
             }
 
@@ -960,9 +959,9 @@ namespace FiveStone
             int jj=1;
             foreach (StoneData s in myCoreData.futureStones)
             {
-                Point c = new Point(bx2 + stoneRadius * ii + stoneRadius / 2,
-                   by2 + stoneRadius * (myRule.Future-jj) + stoneRadius / 2);
-                dc.DrawEllipse(stoneColors.myColors[(int)s.color], null, c, stoneRadius2, stoneRadius2);
+                Point c = new Point(bx2 + step2 * ii + step2 / 2,
+                   by2 + step2 * (myRule.Future-jj) + step2 / 2);
+                dc.DrawEllipse(stoneColors.myColors[s.color], null, c, stoneRadius2, stoneRadius2);
                 ii++;
                 if (ii == myRule.EveryCreate)
                 {
