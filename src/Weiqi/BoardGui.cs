@@ -31,12 +31,12 @@ namespace Weiqi {
 		}
 
 		private void myLayout(object sender, System.EventArgs e) {
-			computerParamter( );
+			computeParamter( );
 		}
 
 
 		protected override void OnRender(DrawingContext dc) {
-			computerParamter( );
+			computeParamter( );
 
 			drawBoard(dc);
 		}
@@ -44,7 +44,7 @@ namespace Weiqi {
 		/// <summary>
 		/// Called on both layout and render so the values follow the current size.
 		/// </summary>
-		private void computerParamter( ) {
+		private void computeParamter( ) {
 			// 计算格子和边框的宽度.
 			if (isDrawCoordinate) {
 				// A wider margin leaves room for coordinate labels.
