@@ -54,7 +54,7 @@ namespace IcmpCore
         }
         public long RequestId
         {
-            get { return (requestId); }
+            get { return requestId; }
         }
         #region timeOut
         /// <summary>

@@ -22,7 +22,7 @@ namespace IcmpCore
             this.IsDone = true;
             this.resultQueue = iprq;
             icmpSender = new Ping();
-            icmpSender.PingCompleted += new PingCompletedEventHandler(PingCompletedEventHandler);
+            icmpSender.PingCompleted += new PingCompletedEventHandler(OnPingCompleted);
         }
 
         public bool IsDone
@@ -43,7 +43,7 @@ namespace IcmpCore
             }
         }
 
-        public void SendSync(System.Net.IPAddress address, int timeout, byte[] buffer, PingOptions options, IcmpPacketReqeustType type,long requestId,long packetId,bool isNeedDns)
+        public void SendAsync(System.Net.IPAddress address, int timeout, byte[] buffer, PingOptions options, IcmpPacketReqeustType type,long requestId,long packetId,bool isNeedDns)
         {
             this.IsDone = false;
             result = new IcmpPacketResult();
@@ -57,7 +57,7 @@ namespace IcmpCore
         }
 
 
-        public void PingCompletedEventHandler(object sender, PingCompletedEventArgs e)
+        public void OnPingCompleted(object sender, PingCompletedEventArgs e)
         {
             if (!e.Cancelled)
             {

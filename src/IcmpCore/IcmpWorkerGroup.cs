@@ -76,7 +76,7 @@ namespace IcmpCore
                         }
                         else
                         {
-                            w.SendSync(r.Address, r.TimeOut, r.Buffer, r.Options, r.RequestType, r.RootId, r.PacketId, r.IsNeedDns);
+                            w.SendAsync(r.Address, r.TimeOut, r.Buffer, r.Options, r.RequestType, r.RootId, r.PacketId, r.IsNeedDns);
                         }
 
                     }
