@@ -929,14 +929,8 @@ namespace FiveStone
 
         private void drawFutureStone(DrawingContext dc)
         {
-            // Preview cells are half a board cell wide; these locals shadow the fields of the same
-            // names and are recomputed here from step.
-            double step2=step/2;
-
-            double bx2 = bx + myRule.Width * step + 10;
-            double by2 = by;
-            double stoneRadius2 = step2 / 2 - step2 / 16;
-
+            // Preview cells are half a board cell wide, as computeParamter sets them before each
+            // render.
             Pen pen = new Pen(Brushes.Black, 1.2);
             // The preview grid has EveryCreate columns and Future rows, each half a board cell in
             // size.
